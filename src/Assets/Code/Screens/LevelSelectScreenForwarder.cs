@@ -1,0 +1,19 @@
+using Assets.Code.Models;
+using Assets.Code.Screens.Forwarded;
+using com.beltelor.LORVARELLib.Reactive;
+
+namespace Assets.Code.Screens {
+	public class LevelSelectScreenForwarder : ScreenForwarder<LevelSelectScreen> {
+		private readonly Subject<LevelId> _levelClick = new Subject<LevelId>();
+		public Observable<LevelId> levelClick { get { return _levelClick; } }
+
+		protected override LevelSelectScreen getScreen(WorldModel world) {
+			return world.binding.levelSelectScreenPrefab;
+		}
+
+		protected override ISubscription initScreen() =>
+			currentScreen.levelStart.subscribe(_levelClick.push);
+
+		protected override string screenName { get { return "Level Select"; } }
+	}
+}
