@@ -3,7 +3,6 @@ using UnityEngine;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Reactive;
-using NkBaMBoo.Common.Extensions;
 using UnityEngine.SceneManagement;
 
 

@@ -6,8 +6,6 @@ using Assets.Code.Pony;
 using Assets.Code.Screens;
 using Assets.Code.Screens.Unlock;
 using Assets.Code.Utils;
-using Assets.Code.World;
-using Assets.Scripts;
 using com.beltelor.LORVARELGame.AdNetworks;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Components.Interfaces;
@@ -16,8 +14,6 @@ using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.UnityLangExts;
-using com.beltelor.LORVARELLib.UnityLangExts.Extensions;
 using com.beltelor.LORVARELLib.Utilities;
 using DG.Tweening;
 using TypeSafe;
@@ -26,7 +22,6 @@ using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Debug = UnityEngine.Debug;
-using MinMax = com.beltelor.LORVARELLib.Extensions.MinMax;
 
 
 namespace Assets.Code {

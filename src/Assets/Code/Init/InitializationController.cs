@@ -2,48 +2,25 @@ using System;
 using System.Collections.Immutable;
 using System.Linq;
 using Assets.Code.Ads.GreedyGame;
-using Assets.Code.Components.Components;
 using Assets.Code.Configuration;
-using Assets.Code.Data.Level;
 using Assets.Code.GameType;
-using Assets.Code.LevelSelectionMenu;
 using Assets.Code.Screens.Dialog;
 using Assets.Code.Screens.Factories;
-using Assets.Code.Screens.TouchHandling;
-using Assets.Code.Sound;
-using Assets.Code.UniversalComponents.Pool;
-using Assets.Code.UniversalComponents.RuntimeServiceLocator;
 using Assets.Code.Utils;
 using com.beltelor.LORVARELGame;
 using com.beltelor.LORVARELGame.AdNetworks;
 using com.beltelor.LORVARELGame.Configuration;
-using com.beltelor.LORVARELGame.Extensions;
 using com.beltelor.LORVARELGame.Init;
-using com.beltelor.LORVARELGame.State;
-using com.beltelor.LORVARELGame.Ticker;
-using com.beltelor.LORVARELGame.TTFont;
-using com.beltelor.LORVARELGame.TTFont.Model.Internal;
-using com.beltelor.LORVARELGame.TTFont.Rendering.Controllers;
-using com.beltelor.LORVARELGame.Utils;
 using com.beltelor.LORVARELLib.Android;
 using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.Animation;
-using com.beltelor.LORVARELLib.Components.Animations;
 using com.beltelor.LORVARELLib.Components.DebugConsole;
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Extensions;
-using com.beltelor.LORVARELLib.Filesystem;
 using com.beltelor.LORVARELLib.Functional;
-using com.beltelor.LORVARELLib.Iteration;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.UI;
-using com.beltelor.LORVARELLib.UI.Animations;
-using com.beltelor.LORVARELLib.UI.Buttons;
-using com.beltelor.LORVARELLib.UI.Modal;
-using com.beltelor.LORVARELLib.Unsafe;
 using com.beltelor.LORVARELLib.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
@@ -188,7 +165,7 @@ namespace Assets.Code.Init {
       // capture the current main and dialog factory.
       DConsole.instance.onShow += dc => {
         var registrar = dc.registrarFor("Game");
-        registrar.register($"Show {nameof(RateUs)}", () => main.rateUs.show(true));
+        registrar.register($"Show {nameof(Screens.RateUs)}", () => main.rateUs.show(true));
         registrar.register("Short info dialog", () => dialogFactory.createShortInfo(
           "Works fine!", "Close", ModalDialog.ButtonColor.ORANGE, 200
         ));

@@ -277,9 +277,9 @@ namespace Assets.Code.Init {
       yield return InitializationController.init(
         stageReporting, main,
         isLevelTestMode: isLevelTestMode,
-        commonData: parseConfigsStage,
-        analyticsDeps: analyticsDeps,
-        ggInit: ggInit,
+        parseConfigsStage: parseConfigsStage,
+        analyticsDependencies: analyticsDeps,
+        ggInitOpt: ggInit,
         timing: timing,
         log: log
       );

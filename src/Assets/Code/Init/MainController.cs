@@ -10,7 +10,6 @@ using com.beltelor.LORVARELGame;
 using com.beltelor.LORVARELGame.AdNetworks;
 using com.beltelor.LORVARELGame.Analytics;
 using com.beltelor.LORVARELGame.Configuration;
-using com.beltelor.LORVARELGame.Ext;
 using com.beltelor.LORVARELGame.Init;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Concurrent;
@@ -35,7 +34,7 @@ namespace Assets.Code.Init {
       StageReporting<InitStageName> stageReporting,
       DataForGameType gameData, ScreensBinding screensBinding,
       SpriteRenderer background, Ferr2DT_PathTerrain menuTerrain, AudioSource backgroundAudio,
-      ModelsInitPart modelsInitPart, System.Fn<AdsPart> createAdsPart,
+      ModelsInitPart modelsInitPart, Fn<AdsPart> createAdsPart,
       CreateScreensPart createScreensPart,
       CreatePurchasesPart createPurchasesPart
     ) {

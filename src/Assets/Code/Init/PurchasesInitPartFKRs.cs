@@ -6,11 +6,10 @@ using com.beltelor.LORVARELGame.Analytics;
 using com.beltelor.LORVARELGame.Purchases;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.DataTypes;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
 using DG.Tweening;
-using Rackspace.Collections.Immutable;
+using System.Collections.Immutable;
 using Assets.Code.GameType;
 using Assets.Code.Configuration;
 using Assets.Code.Currency;
@@ -148,7 +147,7 @@ namespace Assets.Code.Init {
       ModalDialog.run(
           $"Are you sure you want to spend {price} coins to buy this world?", buttons, dialogFactory.pool,
           b_no
-          , canBeClosed: false
+          , cancellable: false
       );
     }
 

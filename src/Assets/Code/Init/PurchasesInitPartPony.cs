@@ -5,7 +5,7 @@ using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
-using Rackspace.Collections.Immutable;
+using System.Collections.Immutable;
 using Assets.Code.GameType;
 using Assets.Code.Models;
 using Assets.Code.Screens;

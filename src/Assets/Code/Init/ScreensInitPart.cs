@@ -21,8 +21,8 @@ using Assets.Code.Screens.Unlock;
 using Assets.Code.Screens.Dialog;
 using Assets.Code.Configuration;
 using com.beltelor.LORVARELGame.AdNetworks;
-using Assets.Code.PauseManager;
 using Assets.Code.Screens.Factories;
+using Screen = Assets.Code.Screens.Screen;
 
 namespace Assets.Code.Init {
     public partial class ScreensInitPart {

@@ -40,7 +40,7 @@ namespace Assets.Code.Init {
       gameData, wModels, screens, rateUs, additionalButtonsPanel, selectedWorld, isLevelTestMode, adsPart,
       menuTerrain, buyWholeGameScreens, analytics, iab, batchOpt, lorvarelConfig,
       gameConfigOpt.mapVal<PonyGameConfig, GameConfigBase>(cfg => cfg), dialogFactory, mainLogoTextureReplacement,
-      ponyScreen.Yield<Screen>(), isPony: true
+      ponyScreen.Yield<Screen>()
     ) {
       this.ponyScreen = ponyScreen;
       this.unlockedAll = unlockedAll;
@@ -59,7 +59,7 @@ namespace Assets.Code.Init {
     /// Factory that clones the customization screen prefab and passes the clone in as an extra
     /// screen.
     /// </summary>
-    public static ScreensInitPartPony a(
+    public static ScreensInitPartPony create(
       DataForGameTypePony gameData, IRxVal<bool> unlockedAll, ImmutableArray<WorldModel> wModels, ScreensBinding screens, 
       RateUs rateUs, RectTransform additionalButtonsPanel, IRxRef<WorldModel> selectedWorld, bool isLevelTestMode, 
       AdsInitPart adsPart, Ferr2DT_PathTerrain menuTerrain, 

@@ -3,7 +3,7 @@ using Assets.Code.Screens.Forwarded;
 using com.beltelor.LORVARELLib.Reactive;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Functional;
-using System;
+using String = System.String;
 using UnityEngine;
 
 namespace Assets.Code.Screens {

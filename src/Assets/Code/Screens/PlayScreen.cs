@@ -4,6 +4,7 @@ using Assets.Code.Advanced;
 using Assets.Code.GamePlugins;
 using Assets.Code.Models;
 using Assets.Code.Screens.Events;
+using Assets.Code.Screens.Bindings;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.Sounds;
 using Assets.Code.Utils;

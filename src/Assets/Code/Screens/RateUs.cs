@@ -166,7 +166,7 @@ namespace Assets.Code.Screens {
     #region Dialog animations
 
     FloatingWindow makeMascotInfoWindow(string text) {
-      var settings = FloatingWindow.a(text, pool, Vector2.zero);
+      var settings = FloatingWindow.create(text, pool, Vector2.zero);
       var window = settings.gameObject;
       var rectT = window.GetComponent<RectTransform>();
       rectT.SetParent(dialogPosSmall, false);

@@ -19,7 +19,7 @@ namespace Assets.Code.Screens {
     public virtual bool useBackground { get { return true; } }
     public virtual bool recordInHistory { get { return true; } }
     protected IRxVal<WorldModel> selectedWorld;
-    protected IObserver<ScreenEvent> eventStream;
+    protected com.beltelor.LORVARELLib.Reactive.IObserver<ScreenEvent> eventStream;
     protected LORVARELAnalytics analytics;
     protected GameConfigBase gameConfig;
 
@@ -41,7 +41,7 @@ namespace Assets.Code.Screens {
     protected string nameSuffix = string.Empty;
 
     public void init(
-      IRxVal<WorldModel> selectedWorld, IObserver<ScreenEvent> eventStream,
+      IRxVal<WorldModel> selectedWorld, com.beltelor.LORVARELLib.Reactive.IObserver<ScreenEvent> eventStream,
       LORVARELAnalytics analytics, GameConfigBase gameConfig
     ) {
       var rawScreenName = GetType().Name.Replace("Screen", "");
@@ -140,7 +140,7 @@ namespace Assets.Code.Screens {
 
     public readonly IRxVal<Screen> active;
 
-    public readonly IObservable<ScreenEvent> eventStream;
+    public readonly com.beltelor.LORVARELLib.Reactive.IObservable<ScreenEvent> eventStream;
 
     readonly LORVARELAnalytics analytics;
 

@@ -25,7 +25,7 @@ namespace Assets.Code.Screens {
         iab.billingSupported.onComplete(iabOpt => {
           foreach (var supportedIab in iabOpt) {
             restorePurchases.onClick.subscribe(_ => {
-              analytics.report(new Init.AE_UIButtonClick("Restore purchases"), allowMultiple: false);
+              analytics.report(new com.beltelor.LORVARELGame.Analytics.AE_UIButtonClick("Restore purchases"), immediate: false);
               supportedIab.restorePurchases();
             });
           }

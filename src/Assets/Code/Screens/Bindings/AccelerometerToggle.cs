@@ -7,7 +7,7 @@ using com.beltelor.LORVARELLib.Extensions;
 using Assets.Code.Screens.Events;
 using Assets.Code.Screens;
 using com.beltelor.LORVARELLib.Reactive;
-using static Assets.Code.Screens.Settings;
+using static Assets.Code.Settings;
 
 namespace Assets.Code.Screens.Bindings
 {

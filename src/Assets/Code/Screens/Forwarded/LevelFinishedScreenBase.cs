@@ -72,7 +72,7 @@ namespace Assets.Code.Screens.Forwarded {
 
     public virtual void refresh(
       LevelId levelId, LevelCompletedData data, Option<AdvancedLevelResult> advancedResult,
-      Option<System.Tpl<GameCoinsModel, Currency.GameCoinsView>> gameCoinsTpl
+      Option<Tpl<GameCoinsModel, Currency.GameCoinsView>> gameCoinsTpl
     ) {
       // Exactly one of the won and lost roots is active.
       wonGO.SetActive(data.won);

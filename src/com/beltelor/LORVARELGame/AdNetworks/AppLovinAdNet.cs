@@ -10,8 +10,8 @@ using com.beltelor.LORVARELLib.Extensions;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using static com.beltelor.LORVARELLib.Functional.F;
-using static LORVARELGame;
-using static AdNetworkProviderHelpers;
+using static com.beltelor.LORVARELGame.LORVARELGame;
+using static com.beltelor.LORVARELGame.AdNetworks.AdNetworkProviderHelpers;
 
 namespace com.beltelor.LORVARELGame.AdNetworks {
   internal class AppLovinAdNet : AdNetworkProviderHelpers {

@@ -10,8 +10,8 @@ using UnityEngine;
 using static com.beltelor.LORVARELLib.Extensions.DictionaryExts;
 using static com.beltelor.LORVARELLib.Extensions.EnumExts;
 using static com.beltelor.LORVARELLib.Functional.F;
-using static LORVARELGame;
-using static AdNetworkProviderHelpers;
+using static com.beltelor.LORVARELGame.LORVARELGame;
+using static com.beltelor.LORVARELGame.AdNetworks.AdNetworkProviderHelpers;
 
 namespace com.beltelor.LORVARELGame.AdNetworks {
   public class Bee7AdNet : AdNetworkProviderHelpers {

@@ -114,8 +114,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
           System.Action load = () => checkStatus("load interstitial", KidozSDK.Kidoz.loadInterstitialAd(false));
           load();
           return new InterstitialFns(
-            NETWORK, refreshAd: () => { if (!loaded) load();  },
-            showAd: () => {
+            NETWORK, refresh: () => { if (!loaded) load();  },
+            show: () => {
               // The internal flag decides the result. If the SDK disagrees, that is only logged,
               // and the flag is still cleared and true returned.
               if (loaded) {
@@ -134,7 +134,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
             }
           );
         },
-        createIncentivisedFns: null,
+        createIncentivizedFns: null,
         data => {
           // offerwallMode has two cases. Either the game draws its own button that opens the feed
           // view, or the SDK draws its panel button.

@@ -6,10 +6,10 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
   /// implementing the interface.
   /// </summary>
   class SALoaderDelegateHandler : SALoaderInterface {
-    public event System.Act<SuperAwesome.SAAd> onDidLoadAd;
-    public event System.Act<int> onDidFailToLoadAd;
+    public event Act<SuperAwesome.SAAd> onDidLoadAd;
+    public event Act<int> onDidFailToLoadAd;
 
-    public SALoaderDelegateHandler(System.Act<SuperAwesome.SAAd> onDidLoadAd, System.Act<int> onDidFailToLoadAd) {
+    public SALoaderDelegateHandler(Act<SuperAwesome.SAAd> onDidLoadAd, Act<int> onDidFailToLoadAd) {
       this.onDidLoadAd = onDidLoadAd;
       this.onDidFailToLoadAd = onDidFailToLoadAd;
     }

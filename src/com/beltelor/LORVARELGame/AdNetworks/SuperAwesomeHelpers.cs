@@ -18,8 +18,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     /// </summary>
     public static SABannerAd.BannerPosition convert(BannerCfg.Type type) {
       switch (type) {
-        case BannerCfg.Type.Top: return SABannerAd.BannerPosition.Top;
-        case BannerCfg.Type.Bottom: return SABannerAd.BannerPosition.Bottom;
+        case BannerCfg.Type.Top: return SABannerAd.BannerPosition.TOP;
+        case BannerCfg.Type.Bottom: return SABannerAd.BannerPosition.BOTTOM;
       }
       return throws<SABannerAd.BannerPosition>(new ArgumentException($"Unknown banner type {type}"));
     }
@@ -41,7 +41,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     ) {
       return createBanner(
         network, cfg.bannerId, convert(type), convertSize(type, cfg), 
-        SABannerAd.BannerColor.Default, cfg.isParentalGateEnabled
+        SABannerAd.BannerColor.WHITE, cfg.isParentalGateEnabled
       );
     }
     

@@ -14,7 +14,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     /// Lazy so the events object is created and the agent is started at most once, however many
     /// factories ask for it.
     /// </summary>
-    public static readonly Lazy<Unit> startAgent = F.lazy(() => {
+    public static readonly LORVARELLib.Functional.Lazy<Unit> startAgent = F.lazy(() => {
       if (Log.isDebug) Log.rdebug("Initializing SuperSonic AdNet");
       // The events component must exist before the agent starts so that no early callback is
       // missed.
@@ -90,7 +90,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
           SupersonicEvents.onOfferwallAdCreditedEvent += logger<Dictionary<string, object>>(NETWORK, "onOfferwallAdCreditedEvent");
         }
 
-        DConsole.instance.onShow += () => {
+        DConsole.instance.onShow += _ => {
           #warning No console logging on prod
           #pragma warning disable 162
         };

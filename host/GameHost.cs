@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using Assets.Code;
+using Assets.Code.Screens.Dialog;
+using com.beltelor.LORVARELLib.Components.DebugConsole;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Screen = Assets.Code.Screens.Screen;
+
+namespace Host {
+  /// Does the engine's part: starts a flavor from its Loader scene, steps frames, runs typed commands
+  /// and tells what a player would see.
+  public class GameHost {
+    /// Game time stepped after each command, so that transitions and loads settle.
+    public const float settleSeconds = 1;
+    /// The longest the loading screen may take.
+    const float maxLoadSeconds = 120;
+
+    public readonly GameFlavor flavor;
+    readonly bool editor;
+
+    public GameHost(string flavor, bool editor = false) {
+      this.flavor = Enum.Parse<GameFlavor>(flavor, true);
+      this.editor = editor;
+    }
+
+    /// Loads the Loader scene and steps frames until the loader is done, telling each stage's text and progress.
+    public string start() {
+      EngineHost.reset();
+      FKRsGeneratedBuildInfo.flavor = flavor;
+      EngineHost.isEditor = editor;
+      Scenes.register(flavor);
+      SceneManager.LoadScene(SRScenes.Loader.name);
+      var log = new StringBuilder();
+      var shown = "";
+      EngineHost.step();
+      for (var t = 0f; t < maxLoadSeconds && SceneManager.GetSceneByName(SRScenes.Loader.name).isLoaded; t += EngineHost.frameTime) {
+        EngineHost.step();
+        var loader = UnityEngine.Object.FindObjectOfType<Slider>();
+        var status = UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(x => x.name == "status");
+        if (loader == null || status == null) continue;
+        var now = $"loading: {status.text} ({Mathf.RoundToInt(loader.value * 100)}%)";
+        if (now != shown) log.AppendLine(shown = now);
+      }
+      EngineHost.stepSeconds(settleSeconds);
+      return log + view();
+    }
+
+    /// Runs one typed command and returns what the player sees after it.
+    public string run(string line) {
+      var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+      var arg = words.Length > 1 ? words[1].Trim() : "";
+      switch (words.FirstOrDefault()) {
+        case "screen": return view();
+        case "click":
+          var target = find(arg);
+          if (target == null) return $"nothing to click named '{arg}'\n" + view();
+          EngineHost.queueClick(target);
+          break;
+        case "key":
+          if (!Enum.TryParse<KeyCode>(arg, true, out var key)) return $"no key '{arg}'";
+          EngineHost.queueKey(key);
+          break;
+        case "wait":
+          EngineHost.stepSeconds(float.Parse(arg, CultureInfo.InvariantCulture));
+          return view();
+        case "trigger":
+          var car = UnityEngine.Object.FindObjectOfType<BaseCar>();
+          var other = live().FirstOrDefault(go => go.name == arg);
+          if (car == null || other == null) return $"no car or no object named '{arg}'";
+          EngineHost.trigger(car.gameObject, other);
+          break;
+        case "console":
+          return console(arg);
+        default:
+          return "commands: screen, click <name>, key <KeyCode>, wait <seconds>, trigger <object>, console [<group> <command>], quit";
+      }
+      EngineHost.stepSeconds(settleSeconds);
+      return view();
+    }
+
+    string console(string arg) {
+      var dc = DConsole.instance;
+      dc.show();
+      if (arg.Length == 0)
+        return string.Join("\n", dc.groups.Select(g => $"{g}: {string.Join(" | ", dc.commandsOf(g))}"));
+      var group = dc.groups.FirstOrDefault(g => arg.StartsWith(g + " "));
+      if (group == null) return $"no console group in '{arg}'";
+      var result = dc.run(group, arg.Substring(group.Length + 1));
+      EngineHost.stepSeconds(settleSeconds);
+      return result.fold("no such command", r => "console: " + r) + "\n" + view();
+    }
+
+    /// Every active object of the loaded scenes.
+    public static IEnumerable<GameObject> live() =>
+      Enumerable.Range(0, SceneManager.sceneCount).Select(SceneManager.GetSceneAt)
+        .Append(EngineHost.dontDestroyOnLoadScene)
+        .SelectMany(s => s.GetRootGameObjects())
+        .SelectMany(r => r.GetComponentsInChildren<Transform>())
+        .Select(t => t.gameObject);
+
+    static bool clickable(GameObject go) =>
+      go.GetComponents<IPointerClickHandler>().Any(h => h is Behaviour b && b.isActiveAndEnabled && !(h is Selectable s && !s.interactable));
+
+    static string label(GameObject go) =>
+      string.Join(" ", go.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => !string.IsNullOrWhiteSpace(t)));
+
+    /// What can be clicked under that name, or under that label; what an open dialog holds comes first.
+    public static GameObject find(string name) {
+      var all = live().Where(clickable).ToList();
+      var dialog = all.Where(go => go.GetComponentInParent<DialogBinding>() != null).ToList();
+      foreach (var set in new[] { dialog, all })
+        foreach (var match in new Func<GameObject, bool>[] { go => go.name == name, go => label(go) == name }) {
+          var found = set.FirstOrDefault(match);
+          if (found != null) return found;
+        }
+      return null;
+    }
+
+    /// The active screens and dialogs, their texts and the names of what can be clicked in them.
+    public static string view() {
+      var sb = new StringBuilder();
+      var groups = live().GroupBy(go => owner(go)).ToList();
+      foreach (var g in groups.OrderBy(g => g.Key == null ? 2 : g.Key is DialogBinding ? 1 : 0)) {
+        var texts = g.SelectMany(go => go.GetComponents<Text>()).Where(t => t.isActiveAndEnabled)
+          .Select(t => t.text).Where(t => !string.IsNullOrWhiteSpace(t)).ToList();
+        var clicks = g.Where(clickable).Select(go => go.name).ToList();
+        if (g.Key == null && texts.Count == 0 && clicks.Count == 0) continue;
+        sb.AppendLine(g.Key == null ? "other:" : (g.Key is DialogBinding ? "dialog: " : "screen: ") + g.Key.name);
+        if (texts.Count > 0) sb.AppendLine("  texts: " + string.Join(" | ", texts.Select(t => t.Replace("\n", " "))));
+        if (clicks.Count > 0) sb.AppendLine("  click: " + string.Join(", ", clicks));
+      }
+      return sb.ToString().TrimEnd();
+    }
+
+    /// The nearest dialog or screen above the object.
+    static Component owner(GameObject go) {
+      for (var t = go.transform; t != null; t = t.parent) {
+        var c = (Component) t.GetComponent<DialogBinding>() ?? t.GetComponent<Screen>();
+        if (c != null) return c;
+      }
+      return null;
+    }
+  }
+}

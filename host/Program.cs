@@ -1,0 +1,19 @@
+using System;
+using System.Linq;
+
+namespace Host {
+  /// The start: `dotnet run --project host -- [FKRs|Pony|Advanced] [--editor]`, then one command a line.
+  public static class Program {
+    public static void Main(string[] args) {
+      var flavor = args.FirstOrDefault(a => !a.StartsWith("--")) ?? "FKRs";
+      var game = new GameHost(flavor, editor: args.Contains("--editor"));
+      Console.WriteLine(game.start());
+      string line;
+      while ((line = Console.ReadLine()) != null && line.Trim() != "quit") {
+        if (line.Trim().Length == 0) continue;
+        Console.WriteLine("> " + line.Trim());
+        Console.WriteLine(game.run(line));
+      }
+    }
+  }
+}

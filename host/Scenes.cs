@@ -1,0 +1,146 @@
+using System.Linq;
+using Assets.Code;
+using Assets.Code.Advanced;
+using Assets.Code.GameType;
+using Assets.Code.Init;
+using Assets.Code.Screens.Bindings;
+using Assets.Code.Screens.Forwarded;
+using Assets.Code.Screens.PlayUI;
+using Assets.Code.Utils;
+using com.beltelor.LORVARELLib.Utilities;
+using UnityEngine;
+using UnityEngine.UI;
+using static Host.Placeholders;
+
+namespace Host {
+  /// The scenes, built where the editor would have saved them: only what the game finds and binds,
+  /// and the data values its jobs need. Everything else is a blank placeholder.
+  public static class Scenes {
+    public const int levelsPerWorld = 3;
+
+    /// In build order: Loader, Main, Empty; any other name is a level.
+    public static void register(GameFlavor flavor) {
+      EngineHost.registerScene(SRScenes.Loader.name, _ => loader());
+      EngineHost.registerScene("Main", _ => main(flavor));
+      EngineHost.registerScene(SRScenes.Empty.name, _ => { });
+      EngineHost.registerScene("*", _ => level());
+    }
+
+    static void loader() {
+      var loader = new GameObject("Loader").AddComponent<Loader>();
+      var slider = child<Slider>(loader, "slider");
+      var status = child<Text>(loader, "status");
+      set(loader, "slider", slider);
+      set(loader, "status", status);
+      set(loader, "mainScene", new RuntimeSceneRef { sceneName = "Main" });
+      var texts = Placeholders.fieldValue(loader, "texts");
+      set(texts, "startInitialization", "Starting");
+      set(texts, "loadingMainScene", "Loading");
+      set(texts, "loaded", "Ready");
+      // One status text per init stage, e.g. "Waiting for configs".
+      var stageType = typeof(Loader).GetNestedType("InitStageText", System.Reflection.BindingFlags.NonPublic);
+      var stages = System.Enum.GetValues<InitStageName>();
+      var stageTexts = System.Array.CreateInstance(stageType, stages.Length);
+      for (var i = 0; i < stages.Length; i++) {
+        var text = System.Activator.CreateInstance(stageType);
+        set(text, "stage", stages[i]);
+        set(text, "text", System.Text.RegularExpressions.Regex.Replace(stages[i].ToString(), "(?<=[a-z])(?=[A-Z])", " "));
+        stageTexts.SetValue(text, i);
+      }
+      set(texts, "stageTexts", stageTexts);
+      set(loader, "texts", texts);
+    }
+
+    static void main(GameFlavor flavor) {
+      var main = new GameObject("Main").AddComponent<Main>();
+      main.gameData = gameData(flavor);
+      fill(main, main.gameObject, 0);
+      // Saved inactive: the screens controller shows them.
+      foreach (var screen in main.GetComponentsInChildren<Assets.Code.Screens.Screen>()) screen.gameObject.SetActive(false);
+    }
+
+    static DataForGameType gameData(GameFlavor flavor) {
+      DataForGameType data =
+        flavor == GameFlavor.Advanced ? ScriptableObject.CreateInstance<DataForGameTypeAdvanced>() :
+        flavor == GameFlavor.Pony ? ScriptableObject.CreateInstance<DataForGameTypePony>() :
+        ScriptableObject.CreateInstance<DataForGameTypeFKR>();
+      var prefix = flavor.ToString().ToLowerInvariant();
+      IAPData iap(string id) => new IAPData { analyticsId = id, androidSku = $"{prefix}.{id}", iosSku = $"{prefix}.{id}" };
+      DataForGameType.Car car(string name, bool free) => new DataForGameType.Car {
+        iap = iap("car." + name), free = free,
+        prefab = EngineHost.prefab(new GameObject(name)).AddComponent<CarSprites>()
+      };
+      data.worlds = new[] { "Forest", "Desert" }.Select((name, i) => new DataForGameType.World {
+        iap = iap("world." + name.ToLowerInvariant()), free = i == 0,
+        binding = world(name, flavor),
+        cars = flavor == GameFlavor.Pony ? new DataForGameType.Car[0] : new[] { car(name + " Jeep", true), car(name + " Truck", false) }
+      }).ToArray();
+      data.gameIAPs = new GameIAPs { noAds = iap("noads"), allContent = iap("all") };
+      if (data is DataForGameTypeAdvanced advanced) advanced.refillFuel = iap("fuel");
+      if (data is DataForGameTypeFKR fkr) {
+        fkr.currencyModule = new DataForGameTypeFKR.CurrencyModule {
+          buyCoins = new[] { (100, 0), (500, 100) }.Select((c, i) => new IAPWithAmountAndExtraAmount {
+            analyticsId = "coins" + i, androidSku = $"{prefix}.coins{i}", iosSku = $"{prefix}.coins{i}",
+            amount = c.Item1, extraAmount = c.Item2, priceEuroCents = 99 * (i + 1)
+          }).ToList()
+        };
+      }
+      fill(data, null, 0);
+      return data;
+    }
+
+    /// A world's prefab: its level count, car, play UI and the screens of its kind.
+    static WorldBinding world(string name, GameFlavor flavor) {
+      var go = EngineHost.prefab(new GameObject(name));
+      var world = go.AddComponent<WorldBinding>();
+      world.numberOfLevels = levelsPerWorld;
+      var carGo = EngineHost.prefab(new GameObject("Car"));
+      carGo.layer = SRLayers.Body;
+      world.carPhysics = flavor == GameFlavor.Advanced ? carGo.AddComponent<AdvancedCar>() :
+        flavor == GameFlavor.Pony ? (BaseCar) carGo.AddComponent(game("Assets.Code.PonyCar")) : (BaseCar) carGo.AddComponent<Car>();
+      world.carPhysics.body = carGo.AddComponent<Rigidbody2D>();
+      fill(world.carPhysics, carGo, 1);
+      world.playUIPrefab = prefabWith<PlayUI>(flavor == GameFlavor.Advanced ? typeof(AdvancedPlayUI) : typeof(StandardPlayUI), "Play UI");
+      world.finishScreenPrefab = prefabWith<LevelFinishedScreenBase>(
+        flavor == GameFlavor.Advanced ? typeof(LevelFinishedScreenAdvanced) :
+        flavor == GameFlavor.Pony ? typeof(LevelFinishedScreenNoCoins) : typeof(LevelFinishedScreenWithCoins),
+        "Level Finished"
+      );
+      world.achievements = Enumerable.Range(0, levelsPerWorld).Select(i => new WorldBinding.LevelAchievments {
+        achievement1 = new WorldBinding.Achievement { type = WorldBinding.AchievementType.TIME, value = 30 },
+        achievement2 = new WorldBinding.Achievement { type = WorldBinding.AchievementType.BACKFLIPS, value = 1 }
+      }).ToArray();
+      fill(world, go, 0);
+      return world;
+    }
+
+    /// A game class that only its scenes name.
+    static System.Type game(string name) => typeof(Level).Assembly.GetType(name, true);
+
+    static T prefabWith<T>(System.Type type, string name) where T : Component {
+      var go = EngineHost.prefab(new GameObject(name));
+      var c = (T) go.AddComponent(type);
+      fill(c, go, 0);
+      return c;
+    }
+
+    /// A blank placeholder level: its start and finish, and one of each kind of object a car meets.
+    static void level() {
+      var level = new GameObject("Level").AddComponent<Level>();
+      fill(level, level.gameObject, 0);
+      level.bottomLineZ = -50;
+      child(level.gameObject, "Start Position");
+      var finish = child(level.gameObject, "Finish");
+      finish.tag = "Finish";
+      var coin = child(level.gameObject, "coin");
+      coin.tag = "coin";
+      child<AchievementStar>(level, "star");
+      child<DieOnTrigger>(level, "kill zone");
+      child<CarBoostOnTrigger>(level, "boost");
+      child(level.gameObject, "force").AddComponent(game("Assets.Code.Utils.ForceOnTrigger"));
+      child(level.gameObject, "velocity").AddComponent(game("Assets.Code.Utils.VelocityOnTrigger"));
+      child<CameraShake>(level, "camera shake");
+      foreach (var c in level.GetComponentsInChildren<Transform>().Skip(1)) c.gameObject.AddComponent<Collider2D>();
+    }
+  }
+}

@@ -1,0 +1,7 @@
+using Assets.Code.Screens;
+
+namespace Assets.Code.GameType {
+  public class DataForGameTypePony : DataForGameType {
+    public PonyCustomizeScreen ponyScreenPrefab;
+  }
+}

@@ -1,0 +1,42 @@
+using Assets.Code.Screens;
+using Screen = Assets.Code.Screens.Screen;
+
+namespace Assets.Code.Init {
+  public partial class ScreensInitPart {
+    /// <summary>
+    /// Fits the menu around each new screen: the buttons of the additional buttons panel, the
+    /// banner, the offerwall button, the no-ads button and what the camera draws. Leaving the play
+    /// screen ends the level, so the next one may load.
+    /// </summary>
+    void screenChanged(Screen s) {
+      var inPlay = s is PlayScreen;
+      if (!inPlay && loadState == LoadState.PLAYING) loadState = LoadState.MENU;
+
+      backButton.gameObject.SetActive(!hideBackButton(s));
+      settingsButton.gameObject.SetActive(s is StartScreen);
+      adsPart.canShowNoAds.value = s is StartScreen;
+
+      // The level stays in view behind its finished screen; every other screen shows only the menu.
+      var inLevel = inPlay || s == screens.levelFinished;
+      screens.play.camera.cullingMask = inLevel ? defaultCullingMask : menuCullingMask;
+      menuTerrain.gameObject.SetActive(!inLevel);
+
+      foreach (var ads in adsPart.ads.value) {
+        if (s.isScreenNameInList(adsPart.showBannerScreens)) {
+          if (!bannerIsShowing || adsPart.alwaysRefreshBanner) bannerIsShowing = ads.showBanner();
+        }
+        else if (bannerIsShowing) {
+          ads.hideBanner();
+          bannerIsShowing = false;
+        }
+      }
+
+      // Only an offerwall that the game shows has a button.
+      var offerwallShown =
+        adsPart.offerwallF.value.exists(ow => ow.fns.leftValue.isSome)
+        && s.isScreenNameInList(adsPart.showOfferwallScreens.Keys);
+      adsPart.offerwall.button.gameObject.SetActive(offerwallShown);
+      if (offerwallShown) adsPart.offerwall.setPosition(inPlay);
+    }
+  }
+}

@@ -1,0 +1,31 @@
+// Stand-in for the app store's billing service: billing is supported and every product has a price, but every purchase ends unpaid.
+// Only a test may call BillingService.approvePurchases(), which makes the purchases after it end paid; nothing in the game or the host calls it.
+using System;
+using System.Collections.Generic;
+
+namespace Store {
+  public static class BillingService {
+    const string PRICE = "€0.99";
+
+    static bool approve;
+    static readonly HashSet<string> owned = new HashSet<string>();
+
+    /// <summary>For tests only: purchases from now on end paid (or unpaid again with false).</summary>
+    public static void approvePurchases(bool approve = true) => BillingService.approve = approve;
+
+    /// <summary>Connects the app, named by its store key; billing is always supported.</summary>
+    public static bool connect(string publicKey) => true;
+
+    public static string price(string sku) => PRICE;
+
+    /// <summary>Answers whether the purchase was paid.</summary>
+    public static bool purchase(string sku) {
+      Console.WriteLine($"Store: purchase {sku}: {(approve ? "paid" : "unpaid")}");
+      if (approve) owned.Add(sku);
+      return approve;
+    }
+
+    /// <summary>The products bought and paid for.</summary>
+    public static IEnumerable<string> ownedProducts() => owned;
+  }
+}
