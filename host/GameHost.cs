@@ -62,6 +62,18 @@ namespace Host {
           if (target == null) return $"nothing to click named '{arg}'\n" + view();
           EngineHost.queueClick(target);
           break;
+        case "hold":
+          // A button held down for some seconds, as the play UI's go and back buttons are.
+          var held = arg.Split(' ');
+          var button = live().FirstOrDefault(go => go.name == held[0] && holdable(go));
+          if (button == null) return $"nothing to hold named '{held[0]}'\n" + view();
+          EngineHost.queuePointerDown(button);
+          EngineHost.stepSeconds(held.Length > 1 ? float.Parse(held[1], CultureInfo.InvariantCulture) : settleSeconds);
+          EngineHost.queuePointerUp(button);
+          break;
+        case "tilt":
+          EngineHost.acceleration = new Vector3(float.Parse(arg, CultureInfo.InvariantCulture), 0, 0);
+          break;
         case "key":
           if (!Enum.TryParse<KeyCode>(arg, true, out var key)) return $"no key '{arg}'";
           EngineHost.queueKey(key);
@@ -78,7 +90,7 @@ namespace Host {
         case "console":
           return console(arg);
         default:
-          return "commands: screen, click <name>, key <KeyCode>, wait <seconds>, trigger <object>, console [<group> <command>], quit";
+          return "commands: screen, click <name>, hold <name> [<seconds>], tilt <x>, key <KeyCode>, wait <seconds>, trigger <object>, console [<group> <command>], quit";
       }
       EngineHost.stepSeconds(settleSeconds);
       return view();
@@ -107,6 +119,9 @@ namespace Host {
     static bool clickable(GameObject go) =>
       go.GetComponents<IPointerClickHandler>().Any(h => h is Behaviour b && b.isActiveAndEnabled && !(h is Selectable s && !s.interactable));
 
+    static bool holdable(GameObject go) =>
+      go.GetComponents<IPointerDownHandler>().Any(h => h is Behaviour b && b.isActiveAndEnabled);
+
     static string label(GameObject go) =>
       string.Join(" ", go.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => !string.IsNullOrWhiteSpace(t)));
 
@@ -130,10 +145,12 @@ namespace Host {
         var texts = g.SelectMany(go => go.GetComponents<Text>()).Where(t => t.isActiveAndEnabled)
           .Select(t => t.text).Where(t => !string.IsNullOrWhiteSpace(t)).ToList();
         var clicks = g.Where(clickable).Select(go => go.name).ToList();
-        if (g.Key == null && texts.Count == 0 && clicks.Count == 0) continue;
+        if (g.Key == null && texts.Count == 0 && clicks.Count == 0 && !g.Any(holdable)) continue;
         sb.AppendLine(g.Key == null ? "other:" : (g.Key is DialogBinding ? "dialog: " : "screen: ") + g.Key.name);
         if (texts.Count > 0) sb.AppendLine("  texts: " + string.Join(" | ", texts.Select(t => t.Replace("\n", " "))));
         if (clicks.Count > 0) sb.AppendLine("  click: " + string.Join(", ", clicks));
+        var holds = g.Where(holdable).Select(go => go.name).ToList();
+        if (holds.Count > 0) sb.AppendLine("  hold: " + string.Join(", ", holds));
       }
       return sb.ToString().TrimEnd();
     }

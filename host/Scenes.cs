@@ -55,6 +55,8 @@ namespace Host {
       var main = new GameObject("Main").AddComponent<Main>();
       main.gameData = gameData(flavor);
       fill(main, main.gameObject, 0);
+      // The menus live on while levels load in single mode, as the game's scene root does.
+      Object.DontDestroyOnLoad(main.gameObject);
       // Saved inactive: the screens controller shows them.
       foreach (var screen in main.GetComponentsInChildren<Assets.Code.Screens.Screen>()) screen.gameObject.SetActive(false);
     }
@@ -105,6 +107,9 @@ namespace Host {
         flavor == GameFlavor.Advanced ? typeof(LevelFinishedScreenAdvanced) :
         flavor == GameFlavor.Pony ? typeof(LevelFinishedScreenNoCoins) : typeof(LevelFinishedScreenWithCoins),
         "Level Finished"
+      );
+      world.levelSelectScreenPrefab = prefabWith<LevelSelectScreen>(
+        flavor == GameFlavor.Advanced ? typeof(LevelSelectScreenAdvanced) : typeof(LevelSelectScreen), "Level Select"
       );
       world.achievements = Enumerable.Range(0, levelsPerWorld).Select(i => new WorldBinding.LevelAchievments {
         achievement1 = new WorldBinding.Achievement { type = WorldBinding.AchievementType.TIME, value = 30 },

@@ -18,6 +18,9 @@ namespace Assets.Code.Pony {
 
     public void choose(int index) => chosen.value = this.index = index;
 
-    public void apply(SkeletonAnimation animation) => animation.skeleton.SetSkin(skins[index]);
+    /// <summary>With no such skin (the screen has fewer skins than the index kept), the skeleton keeps its own.</summary>
+    public void apply(SkeletonAnimation animation) {
+      if (index < skins.Length) animation.skeleton.SetSkin(skins[index]);
+    }
   }
 }
