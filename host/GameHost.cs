@@ -32,6 +32,7 @@ namespace Host {
     /// Loads the Loader scene and steps frames until the loader is done, telling each stage's text and progress.
     public string start() {
       EngineHost.reset();
+      DConsole.instance.reset();
       FKRsGeneratedBuildInfo.flavor = flavor;
       EngineHost.isEditor = editor;
       Scenes.register(flavor);

@@ -3,7 +3,9 @@ using Assets.Code;
 using Assets.Code.Advanced;
 using Assets.Code.GameType;
 using Assets.Code.Init;
+using Assets.Code.Screens;
 using Assets.Code.Screens.Bindings;
+using Assets.Code.Screens.Coins;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.Utils;
@@ -55,6 +57,10 @@ namespace Host {
       var main = new GameObject("Main").AddComponent<Main>();
       main.gameData = gameData(flavor);
       fill(main, main.gameObject, 0);
+      // The settings screen's toggles: music, and tilt or touch controls.
+      toggle<MusicToggle>(main.screens.settings, "music", "Music: on", "Music: off");
+      toggle<AccelerometerToggle>(main.screens.settings, "tilt", "[x] Tilt", "[ ] Tilt").enablesAccelerometer = true;
+      toggle<AccelerometerToggle>(main.screens.settings, "touch", "[x] Touch", "[ ] Touch");
       // The menus live on while levels load in single mode, as the game's scene root does.
       Object.DontDestroyOnLoad(main.gameObject);
       // Saved inactive: the screens controller shows them.
@@ -79,6 +85,7 @@ namespace Host {
       }).ToArray();
       data.gameIAPs = new GameIAPs { noAds = iap("noads"), allContent = iap("all") };
       if (data is DataForGameTypeAdvanced advanced) advanced.refillFuel = iap("fuel");
+      if (data is DataForGameTypePony pony) pony.ponyScreenPrefab = ponyScreen();
       if (data is DataForGameTypeFKR fkr) {
         fkr.currencyModule = new DataForGameTypeFKR.CurrencyModule {
           buyCoins = new[] { (100, 0), (500, 100) }.Select((c, i) => new IAPWithAmountAndExtraAmount {
@@ -88,7 +95,39 @@ namespace Host {
         };
       }
       fill(data, null, 0);
+      if (data is DataForGameTypeFKR coins) coinScreens(coins.currencyModule);
       return data;
+    }
+
+    /// The coin shop's buttons, one per coin pack, and the lottery's three places for its boxes.
+    static void coinScreens(DataForGameTypeFKR.CurrencyModule module) {
+      var dialog = (BuyCoinsDialogBinding) fieldValue(module.buyCoinsScreen, "buyCoinsDialog");
+      dialog.buyCoinsButtons = module.buyCoins.Select(c => child<BuyCoinsButton>(dialog, c.analyticsId)).ToList();
+      var lottery = module.lotteryScreen;
+      lottery.prefab.name = "box";
+      lottery.targets = Enumerable.Range(1, 3).Select(i => child(lottery.gameObject, "place " + i).transform).ToArray();
+    }
+
+    /// A button with two looks, each look's text telling its state.
+    static T toggle<T>(Component parent, string name, string on, string off) where T : ToggleBinding {
+      var t = child<T>(parent, name);
+      t.enabledLook.AddComponent<Text>().text = on;
+      t.disabledLook.AddComponent<Text>().text = off;
+      return t;
+    }
+
+    /// Pony's customize screen: two skins, the second one locked until the whole game is bought.
+    static PonyCustomizeScreen ponyScreen() {
+      var screen = EngineHost.prefab(new GameObject("customize")).AddComponent<PonyCustomizeScreen>();
+      set(screen, "items", new[] { "Classic", "Unicorn" }.Select((skin, i) => {
+        var locked = child<Text>(screen, skin + " lock");
+        locked.text = skin + " locked";
+        return new PonyCustomizeScreen.Item {
+          skin = skin, free = i == 0, button = toggle<ToggleBinding>(screen, skin, $"[x] {skin}", $"[ ] {skin}"), lockImage = locked.gameObject
+        };
+      }).ToArray());
+      fill(screen, screen.gameObject, 0);
+      return screen;
     }
 
     /// A world's prefab: its level count, car, play UI and the screens of its kind.

@@ -6,7 +6,7 @@ namespace UnityEngine {
 
   public class Camera : Behaviour {
     public int cullingMask = -1;
-    public float farClipPlane = 1000, orthographicSize = 5;
+    public float farClipPlane = 1000;
     public TransparencySortMode transparencySortMode;
     /// The first enabled camera tagged "MainCamera".
     public static Camera main {

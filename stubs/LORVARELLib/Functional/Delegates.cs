@@ -16,7 +16,6 @@ public struct Tpl<A, B> {
   public Tpl(A _1, B _2) { this._1 = _1; this._2 = _2; }
 
   public R ua<R>(Fn<A, B, R> f) => f(_1, _2);
-  public void ua(Act<A, B> f) => f(_1, _2);
 
   public override string ToString() => $"({_1}, {_2})";
 }
@@ -28,7 +27,6 @@ public struct Tpl<A, B, C> {
 
   public Tpl(A _1, B _2, C _3) { this._1 = _1; this._2 = _2; this._3 = _3; }
 
-  public R ua<R>(Fn<A, B, C, R> f) => f(_1, _2, _3);
   public void ua(Act<A, B, C> f) => f(_1, _2, _3);
 
   public override string ToString() => $"({_1}, {_2}, {_3})";

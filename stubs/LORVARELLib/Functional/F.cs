@@ -75,7 +75,6 @@ namespace com.beltelor.LORVARELLib.Functional {
     public static Either<A, B> Left(A a) => new Either<A, B>(a);
     public static Either<A, B> Right(B b) => new Either<A, B>(b);
 
-    public bool isRight => !isLeft;
     public Option<A> leftValue => isLeft ? F.some(left) : Option<A>.None;
     public Option<B> rightValue => isLeft ? Option<B>.None : F.some(right);
 
@@ -103,8 +102,6 @@ namespace com.beltelor.LORVARELLib.Functional {
       this.thisValue = thisValue;
       this.thatValue = thatValue;
     }
-
-    public override string ToString() => $"These({thisValue}, {thatValue})";
   }
 
   public static class TheseBuilderExts {

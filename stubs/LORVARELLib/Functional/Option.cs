@@ -20,7 +20,7 @@ namespace com.beltelor.LORVARELLib.Functional {
     public A get => isSome ? value : throw new IllegalStateException("#get on None");
 
     public A getOrElse(A orElse) => isSome ? value : orElse;
-//    public A getOrElse(Fn<A> orElse) => isSome ? value : orElse();
+    public A getOrElse(Fn<A> orElse) => isSome ? value : orElse();
     public Option<B> map<B>(Fn<A, B> f) => isSome ? new Option<B>(f(value)) : Option<B>.None;
     public Option<B> flatMap<B>(Fn<A, Option<B>> f) => isSome ? f(value) : Option<B>.None;
     public Option<A> filter(Fn<A, bool> predicate) => isSome && predicate(value) ? this : None;

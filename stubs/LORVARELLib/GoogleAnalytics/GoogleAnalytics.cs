@@ -4,11 +4,7 @@ using com.beltelor.LORVARELLib.Functional;
 
 namespace com.beltelor.GoogleAnalytics {
   /// <summary>Where the user came from (a campaign referrer).</summary>
-  public class GAReferrer {
-    public readonly string referrer;
-    public GAReferrer(string referrer) { this.referrer = referrer; }
-    public override string ToString() => referrer;
-  }
+  public class GAReferrer {}
 
   public class GAEvent {
     public readonly string category, action, label;

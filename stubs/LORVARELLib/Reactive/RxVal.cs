@@ -13,7 +13,6 @@ namespace com.beltelor.LORVARELLib.Reactive {
 
   public interface IRxRef<A> : IRxVal<A> {
     new A value { get; set; }
-    IRxVal<A> asVal { get; }
   }
 
   /// <summary>A value that changes; built from a source, it follows it.</summary>
@@ -53,8 +52,6 @@ namespace com.beltelor.LORVARELLib.Reactive {
     }
 
     public IRxVal<A> asVal => this;
-
-    public override string ToString() => $"RxRef({value})";
   }
 
   public static class RxRef {

@@ -6,9 +6,9 @@ using com.beltelor.LORVARELLib.Functional;
 namespace com.beltelor.LORVARELGame {
   public static class LORVARELSettings {
     /// <summary>
-    /// Base URLs of the config server, tried in order: the setting GAME_CONFIG_URL, else this machine.
+    /// Base URLs of the config server, tried in order: the setting GAME_CONFIG_URL (read at each load), else this machine.
     /// </summary>
-    public static readonly ImmutableArray<string> configurationUrls = ImmutableArray.Create(
+    public static ImmutableArray<string> configurationUrls => ImmutableArray.Create(
       Environment.GetEnvironmentVariable("GAME_CONFIG_URL") ?? "http://localhost:8080/"
     );
 

@@ -35,6 +35,12 @@ namespace com.beltelor.LORVARELLib.Components.DebugConsole {
       onShow?.Invoke(this);
     }
 
+    /// <summary>Drops every onShow handler and command, for a fresh start of the game in the same process.</summary>
+    public void reset() {
+      onShow = null;
+      commands.Clear();
+    }
+
     /// <summary>The groups, in registration order.</summary>
     public IEnumerable<string> groups => commands.Keys;
 

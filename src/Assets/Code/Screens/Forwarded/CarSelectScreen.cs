@@ -17,6 +17,7 @@ namespace Assets.Code.Screens.Forwarded {
     protected override void init() {
       foreach (var car in world.carsSkinModels) {
         var b = button.clone(null, null, grid.transform);
+        b.gameObject.SetActive(true);
         b.setModel(car);
         b.gameObject.uiClick().subscribe(_ => _carClick.push(car));
       }

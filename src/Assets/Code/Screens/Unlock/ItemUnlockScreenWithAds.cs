@@ -27,7 +27,7 @@ namespace Assets.Code.Screens.Unlock {
       base.init();
       // Before ads are wired, the button is visible only when testing shortcuts allow faking a
       // watched ad.
-      _watchAd.gameObject.SetActive(allowFakeWatchingAds);
+      _watchAd.gameObject.SetActive(allowFakeWatchingAds || adsOpt.exists(ads => ads.incentivizedAdAvailable.value));
       _watchAd.onClick.subscribe(_ => {
         // A reward is faked only when no ad could be shown, either no ads instance or
         // showIncentivized returning none, and testing shortcuts are on.

@@ -52,7 +52,7 @@ namespace com.beltelor.LORVARELGame.Init {
       public CachedDocument(string name, ImmutableArray<string> urls, Duration timeout, ILog log) {
         this.name = name;
         key = "LORVARELGameLoader|cache|" + name;
-        previous = cached;
+        previous = json;
         fetched = LORVARELConfigFetcher.fetch(urls, name + ".json", timeout);
         fetched.onComplete(r => {
           foreach (var failure in r.leftValue) if (log.isDebug) log.debug($"Fetching {name} failed: {failure}");
@@ -66,10 +66,8 @@ namespace com.beltelor.LORVARELGame.Init {
         });
       }
 
-      Option<string> cached => PlayerPrefs.HasKey(key) ? F.some(PlayerPrefs.GetString(key)) : F.none<string>();
-
-      /// <summary>The fetched document if it has come, else the cached one.</summary>
-      public Option<string> json => fetched.value.flatMap(r => r.rightValue).map(j => j.json) | cached;
+      /// <summary>The last good document: the fetched one once it has come and parses (it is cached then), else the one before.</summary>
+      public Option<string> json => PlayerPrefs.HasKey(key) ? F.some(PlayerPrefs.GetString(key)) : F.none<string>();
     }
 
     /// <summary>Completes with None if the future has not completed within the limit.</summary>
