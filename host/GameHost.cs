@@ -88,10 +88,17 @@ namespace Host {
           if (car == null || other == null) return $"no car or no object named '{arg}'";
           EngineHost.trigger(car.gameObject, other);
           break;
+        case "type":
+          // Text typed into the input field that shows, an open dialog's first.
+          var field = live().Select(go => go.GetComponent<InputField>()).Where(f => f != null && f.isActiveAndEnabled)
+            .OrderBy(f => f.GetComponentInParent<DialogBinding>() == null).FirstOrDefault();
+          if (field == null) return "nothing to type into\n" + view();
+          field.text = arg;
+          break;
         case "console":
           return console(arg);
         default:
-          return "commands: screen, click <name>, hold <name> [<seconds>], tilt <x>, key <KeyCode>, wait <seconds>, trigger <object>, console [<group> <command>], quit";
+          return "commands: screen, click <name>, hold <name> [<seconds>], tilt <x>, key <KeyCode>, wait <seconds>, trigger <object>, type <text>, console [<group> <command>], quit";
       }
       EngineHost.stepSeconds(settleSeconds);
       return view();
@@ -153,6 +160,18 @@ namespace Host {
         var holds = g.Where(holdable).Select(go => go.name).ToList();
         if (holds.Count > 0) sb.AppendLine("  hold: " + string.Join(", ", holds));
       }
+      // Where the car is, as the play screen's camera would follow it.
+      var car = UnityEngine.Object.FindObjectOfType<BaseCar>();
+      if (car != null) {
+        var p = car.body.transform.position;
+        sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "car: x={0:0.0} y={1:0.0} angle={2:0} speed={3:0.0}",
+          p.x, p.y, car.body.rotation, car.body.velocity.magnitude));
+      }
+      // What the car can meet, and the sounds that play.
+      var level = UnityEngine.Object.FindObjectOfType<Level>();
+      if (level != null) sb.AppendLine("level: " + string.Join(", ", level.GetComponentsInChildren<Collider2D>().Select(c => c.name)));
+      var sounds = UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying && a.clip != null).Select(a => a.clip.name).ToList();
+      if (sounds.Count > 0) sb.AppendLine("sounds: " + string.Join(", ", sounds));
       return sb.ToString().TrimEnd();
     }
 

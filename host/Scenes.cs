@@ -8,6 +8,7 @@ using Assets.Code.Screens.Bindings;
 using Assets.Code.Screens.Coins;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.PlayUI;
+using Assets.Code.Screens.ScreenElements;
 using Assets.Code.Utils;
 using com.beltelor.LORVARELLib.Utilities;
 using UnityEngine;
@@ -82,8 +83,11 @@ namespace Host {
         iap = iap("world." + name.ToLowerInvariant()), free = i == 0,
         binding = world(name, flavor),
         cars = flavor == GameFlavor.Pony ? new DataForGameType.Car[0] : new[] { car(name + " Jeep", true), car(name + " Truck", false) }
+          // FKRs' lottery draws from a world's locked cars, a box each.
+          .Concat(flavor == GameFlavor.FKRs ? new[] { car(name + " Buggy", false) } : new DataForGameType.Car[0]).ToArray()
       }).ToArray();
       data.gameIAPs = new GameIAPs { noAds = iap("noads"), allContent = iap("all") };
+      data.backgroundAudio = new AudioClip { name = "music", length = 60 };
       if (data is DataForGameTypeAdvanced advanced) advanced.refillFuel = iap("fuel");
       if (data is DataForGameTypePony pony) pony.ponyScreenPrefab = ponyScreen();
       if (data is DataForGameTypeFKR fkr) {
@@ -116,14 +120,14 @@ namespace Host {
       return t;
     }
 
-    /// Pony's customize screen: two skins, the second one locked until the whole game is bought.
+    /// Pony's customize screen: three skins, the last one locked until the whole game is bought.
     static PonyCustomizeScreen ponyScreen() {
       var screen = EngineHost.prefab(new GameObject("customize")).AddComponent<PonyCustomizeScreen>();
-      set(screen, "items", new[] { "Classic", "Unicorn" }.Select((skin, i) => {
+      set(screen, "items", new[] { "Classic", "Pegasus", "Unicorn" }.Select((skin, i) => {
         var locked = child<Text>(screen, skin + " lock");
         locked.text = skin + " locked";
         return new PonyCustomizeScreen.Item {
-          skin = skin, free = i == 0, button = toggle<ToggleBinding>(screen, skin, $"[x] {skin}", $"[ ] {skin}"), lockImage = locked.gameObject
+          skin = skin, free = i < 2, button = toggle<ToggleBinding>(screen, skin, $"[x] {skin}", $"[ ] {skin}"), lockImage = locked.gameObject
         };
       }).ToArray());
       fill(screen, screen.gameObject, 0);
@@ -152,10 +156,54 @@ namespace Host {
       );
       world.achievements = Enumerable.Range(0, levelsPerWorld).Select(i => new WorldBinding.LevelAchievments {
         achievement1 = new WorldBinding.Achievement { type = WorldBinding.AchievementType.TIME, value = 30 },
-        achievement2 = new WorldBinding.Achievement { type = WorldBinding.AchievementType.BACKFLIPS, value = 1 }
+        achievement2 = new WorldBinding.Achievement { type = i == 0 ? WorldBinding.AchievementType.STARS : WorldBinding.AchievementType.BACKFLIPS, value = 1 }
       }).ToArray();
       fill(world, go, 0);
+      finishScreen(world.finishScreenPrefab);
+      if (world.playUIPrefab is AdvancedPlayUI ui) under(ui, "pausePanel", "pausePanelResume", "pausePanelRestart", "pausePanelHome");
+      if (fieldValue(world.levelSelectScreenPrefab, "levelSelectPanel") is LevelSelectPanelGrid grid)
+        child<Text>(((LevelButton) fieldValue(grid, "button")).lockImage, "lock").text = "locked";
+      if (world.levelSelectScreenPrefab is LevelSelectScreenAdvanced advanced) fuel(advanced);
       return world;
+    }
+
+    /// Advanced's fuel on its level select: a gauge of blocks, full or empty, beside the refill
+    /// button, and the time until the next fuel comes.
+    static void fuel(LevelSelectScreenAdvanced screen) {
+      var gauge = (Component) child(screen.gameObject, "fuel").AddComponent(game("Assets.Code.Screens.ScreenElements.WorldFuel"));
+      set(gauge, "refillButton", screen.refillButton);
+      fill(gauge, gauge.gameObject, 0);
+      var block = (ToggleBinding) fieldValue(fieldValue(gauge, "bar"), "block");
+      block.enabledLook.AddComponent<Text>().text = "fuel";
+      block.disabledLook.AddComponent<Text>().text = "-";
+      var timer = gauge.gameObject.AddComponent(game("Assets.Code.Screens.ScreenElements.RefillTimer"));
+      set(timer, "prefix", "Next fuel in ");
+      set(timer, "timer", child<Text>(gauge, "timer"));
+    }
+
+    /// The finished screen's parts of a win and of a loss, each under its root; Advanced's stars and checks tell their state.
+    static void finishScreen(LevelFinishedScreenBase screen) {
+      under(screen, "wonGO", "restartOnWin", "homeOnWin", "next");
+      under(screen, "lostGO", "restartOnLose", "homeOnLose");
+      if (!(screen is LevelFinishedScreenAdvanced)) return;
+      under(screen, "wonGO", "levelLabel");
+      under(screen, "lostGO", "levelFailed");
+      foreach (var star in new[] { "star1", "star2", "star3", "specialStar" }.Select(f => (SmallStarBinding) fieldValue(screen, f))) {
+        star.activeGO.AddComponent<Text>().text = "★";
+        star.inactiveGO.AddComponent<Text>().text = "☆";
+      }
+      foreach (var a in new[] { "achievement1", "achievement2", "achievement3" }.Select(f => (AchievementInfoEndLevelBinding) fieldValue(screen, f))) {
+        a.checkActive.AddComponent<Text>().text = "done now";
+        a.checkGotPreviously.AddComponent<Text>().text = "done before";
+      }
+      child<Text>((Component) fieldValue(screen, "newRecord"), "label").text = "New record!";
+    }
+
+    /// Puts a prefab's parts under one of its objects, as its author nested them.
+    static void under(Component owner, string parent, params string[] parts) {
+      var root = ((GameObject) fieldValue(owner, parent)).transform;
+      foreach (var part in parts.Select(p => fieldValue(owner, p)))
+        (part as GameObject ?? ((Component) part).gameObject).transform.SetParent(root, false);
     }
 
     /// A game class that only its scenes name.
@@ -171,9 +219,10 @@ namespace Host {
     /// A blank placeholder level: its start and finish, and one of each kind of object a car meets.
     static void level() {
       var level = new GameObject("Level").AddComponent<Level>();
-      fill(level, level.gameObject, 0);
       level.bottomLineZ = -50;
-      child(level.gameObject, "Start Position");
+      level.useFinishDelay = true;
+      level.finishDelaySeconds = 2;
+      child(level.gameObject, "Start Position").transform.position = new Vector3(5, 2, 0);
       var finish = child(level.gameObject, "Finish");
       finish.tag = "Finish";
       var coin = child(level.gameObject, "coin");
@@ -183,8 +232,22 @@ namespace Host {
       child<CarBoostOnTrigger>(level, "boost");
       child(level.gameObject, "force").AddComponent(game("Assets.Code.Utils.ForceOnTrigger"));
       child(level.gameObject, "velocity").AddComponent(game("Assets.Code.Utils.VelocityOnTrigger"));
-      child<CameraShake>(level, "camera shake");
+      // A drop: the car falls below the level's bottom line.
+      set(child(level.gameObject, "pit").AddComponent(game("Assets.Code.Utils.VelocityOnTrigger")), "velocity", new Vector2(0, -40));
+      var gate = child(level.gameObject, "gate");
+      child(level.gameObject, "open gate").AddComponent<DisableEnableGOOnTrigger>().go = gate;
+      var boost = level.GetComponentInChildren<CarBoostOnTrigger>();
+      child(level.gameObject, "boost off").AddComponent<DisableEnableBehaviourOnTrigger>().behaviour = boost;
+      child(level.gameObject, "boost on").AddComponent<EnableOnTrigger>().behaviour = boost;
+      var shake = child<CameraShake>(level, "camera shake");
+      set(shake, "duration", 3f);
+      add<UnityEventOnTrigger>(shake.gameObject).onTrigger.AddListener(shake.shake);
+      var crash = child<CarFunctions>(level, "crash");
+      add<UnityEventOnTrigger>(crash.gameObject).onTrigger.AddListener(crash.gameOver);
       foreach (var c in level.GetComponentsInChildren<Transform>().Skip(1)) c.gameObject.AddComponent<Collider2D>();
+      fill(level, level.gameObject, 0);
+      level.worldBindingLp.customCoinSound.clips = new[] { new AudioClip { name = "coin", length = 2 } };
+      level.worldBindingLp.finishSound.clips = new[] { new AudioClip { name = "finish", length = 2 } };
     }
   }
 }

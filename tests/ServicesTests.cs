@@ -1,29 +1,309 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
+  /// The config server on a free loopback port, named by GAME_CONFIG_URL while it runs: serves
+  /// stubs/config-server with a test's changes (the feedback form posts back to it) and keeps what is posted.
+  public class ConfigServer : IDisposable {
+    static readonly string folder = Path.Combine(repo(AppContext.BaseDirectory), "stubs", "config-server");
+    readonly HttpListener listener = new HttpListener();
+    readonly Dictionary<string, JsonNode> files;
+    public readonly List<string> posted = new List<string>();
+
+    static string repo(string dir) => Directory.Exists(Path.Combine(dir, "stubs")) ? dir : repo(Path.GetDirectoryName(dir));
+
+    public ConfigServer() {
+      var probe = new TcpListener(IPAddress.Loopback, 0);
+      probe.Start();
+      var url = $"http://127.0.0.1:{((IPEndPoint) probe.LocalEndpoint).Port}/";
+      probe.Stop();
+      files = Directory.GetFiles(folder, "*.json").ToDictionary(Path.GetFileName, f => JsonNode.Parse(File.ReadAllText(f)));
+      files["lorvarel.json"]["rate-us-form-url"] = url + "rate-us-form";
+      listener.Prefixes.Add(url);
+      listener.Start();
+      Task.Run(serve);
+      Environment.SetEnvironmentVariable("GAME_CONFIG_URL", url);
+    }
+
+    public JsonNode this[string file] => files[file];
+
+    async Task serve() {
+      while (true) {
+        HttpListenerContext c;
+        try { c = await listener.GetContextAsync(); } catch (Exception) { return; }
+        if (c.Request.HttpMethod == "POST")
+          lock (posted) posted.Add(WebUtility.UrlDecode(new StreamReader(c.Request.InputStream).ReadToEnd()));
+        else if (files.TryGetValue(c.Request.Url.AbsolutePath.TrimStart('/'), out var json))
+          c.Response.OutputStream.Write(Encoding.UTF8.GetBytes(json.ToJsonString()));
+        else c.Response.StatusCode = 404;
+        c.Response.Close();
+      }
+    }
+
+    public void Dispose() {
+      Environment.SetEnvironmentVariable("GAME_CONFIG_URL", null);
+      listener.Stop();
+    }
+  }
+
   public class ServicesTests {
-    static void log(string s) => System.IO.File.AppendAllText("/tmp/svc/out.txt", s + "\n");
+    /// What the game printed while it did that, then what it shows.
+    static string printed(Func<string> act) {
+      var output = new StringWriter();
+      var old = Console.Out;
+      Console.SetOut(output);
+      try {
+        var view = act();
+        return output + view;
+      } finally { Console.SetOut(old); }
+    }
+
+    static string start(Play p, string flavor = "FKRs", bool editor = false) => printed(() => p.start(flavor, editor));
+    static string run(Play p, params string[] commands) => printed(() => p.run(commands));
+
+    /// Waits, a second at a time up to 10, until something of that name can be clicked; returns what was printed meanwhile.
+    static string until(Play p, string name) {
+      var shown = "";
+      for (var i = 0; i < 10 && !shows(name); i++) shown += run(p, "wait 1");
+      return shown;
+    }
+
+    static bool shows(string name) => Host.GameHost.find(name) != null;
+
+    static int answer(string view) => int.Parse(Regex.Match(view, @"(\d) x 5 = \?").Groups[1].Value) * 5;
+
+    static string sounds(string view) => view.Split('\n').FirstOrDefault(l => l.StartsWith("sounds:")) ?? "";
+
+    const string toLevel1 = "click start|click Forest|click car.Forest Jeep|click Level 1";
+    static string[] cmds(string s) => s.Split('|');
+
+    /// The level-finished box of FKRs pays coins, not a car.
+    static void coinsOnly(ConfigServer server) {
+      var finish = server["fkrs-3.json"]["game"]["level-finish"];
+      finish["guaranteed-car-winning-after"] = new JsonArray();
+      finish["base-car-winning-chance"] = 0;
+    }
+
     [Fact]
-    public void scratch() {
-      Environment.SetEnvironmentVariable("GAME_CONFIG_URL", "http://127.0.0.1:8093/");
+    public void bannersInterstitialAndOfferwallShowWhereTheConfigSays() {
+      using var server = new ConfigServer();
       using var p = new Play();
-      p.start("FKRs");
-      var s = p.run("click start", "click Desert", "click _buyOneItem");
-      log(s);
-      var m = Regex.Match(s, @"texts: (.*) \| (\d) x 5 = \?");
-      var nums = m.Groups[1].Value.Split(" | ");
-      var answer = int.Parse(m.Groups[2].Value) * 5;
-      var wrong = nums.First(n => n != answer.ToString());
-      log(p.run("click " + wrong));
-      log(p.run("click Close", "click _buyOneItem"));
-      m = Regex.Match(p.screen, @"texts: (.*) \| (\d) x 5 = \?");
-      answer = int.Parse(m.Groups[2].Value) * 5;
-      log(p.run("click " + answer));
-      log(p.run("wait 2"));
+      Assert.Contains("[ad] AdMob banner shown", start(p));
+      Assert.Contains("_button", p.screen);
+      Assert.Contains("[ad] Bee7 offerwall shown", run(p, "click _button"));
+      Assert.DoesNotContain("_button", run(p, "click start"));
+      Assert.Contains("[ad] AdMob banner hidden", run(p, cmds("click Forest|click car.Forest Jeep|click Level 1")));
+      var finished = run(p, "trigger Finish") + until(p, "box");
+      Assert.Matches(@"AdMob interstitial shown[\s\S]*AdMob banner shown", finished);
+    }
+
+    [Fact]
+    public void rewardedVideosUnlockTheWorldAndDoubleTheCoins() {
+      using var server = new ConfigServer();
+      coinsOnly(server);
+      using var p = new Play();
+      start(p);
+      var unlocked = run(p, "click start", "click Desert", "click _watchAd");
+      Assert.Contains("[ad] AppLovin rewarded video shown", unlocked);
+      Assert.Contains("car.Desert Jeep", unlocked);
+      run(p, "click car.Desert Jeep", "click Level 1", "trigger Finish");
+      until(p, "doubleCoins");
+      Assert.True(shows("doubleCoins"));
+      Assert.Contains("[ad] AppLovin rewarded video shown", run(p, "click doubleCoins"));
+      Assert.DoesNotContain("doubleCoins", p.screen);
+    }
+
+    [Fact]
+    public void aRewardedVideoRefillsTheFuel() {
+      using var server = new ConfigServer();
+      using var p = new Play();
+      start(p, "Advanced");
+      run(p, "click start", "click Forest", "click car.Forest Jeep", "click Level 1", "click playButton", "click pauseButton", "click pausePanelHome");
+      Assert.Equal(4, Regex.Matches(p.screen, @"\| fuel\b").Count);
+      Assert.Contains("[ad] AppLovin rewarded video shown", run(p, "click refillButton", "click watchVideo"));
+      Assert.Equal(5, Regex.Matches(p.screen, @"\| fuel\b").Count);
+    }
+
+    [Theory]
+    [InlineData("AdBuddiz", "AdBuddiz interstitial|AdBuddiz rewarded video")]
+    [InlineData("AdColony", "AdColony interstitial|AdColony rewarded video")]
+    [InlineData("AdMob", "AdMob banner|AdMob interstitial")]
+    [InlineData("AppLovin", "AppLovin banner|AppLovin interstitial|AppLovin rewarded video")]
+    [InlineData("Bee7", "Bee7 offerwall|Bee7 rewarded video")]
+    [InlineData("Inneractive", "InneractiveBridge.createBanner|InneractiveBridge.createInterstitial")]
+    [InlineData("Kidoz", "Kidoz offerwall|Kidoz interstitial")]
+    [InlineData("SuperAwesome", "SuperAwesome banner|SuperAwesome interstitial")]
+    [InlineData("SuperAwesomeVideo", "SuperAwesome video")]
+    [InlineData("Supersonic", "Supersonic interstitial|Supersonic rewarded video")]
+    public void eachNetworkCanBeTheConfiguredOne(string network, string ads) {
+      using var server = new ConfigServer();
+      coinsOnly(server);
+      var cfg = server["lorvarel.json"];
+      foreach (var key in new[] { "interstitial-networks", "incentivized-networks", "offerwall-networks" }) cfg[key] = new JsonArray(network);
+      cfg["banner"]["networks"] = new JsonArray(network);
+      using var p = new Play();
+      var shown = start(p) + run(p, "click _button") + run(p, cmds(toLevel1)) + run(p, "trigger Finish") + until(p, "doubleCoins");
+      if (shows("doubleCoins")) shown += run(p, "click doubleCoins");
+      foreach (var ad in ads.Split('|')) Assert.Contains($"[ad] {ad} shown", shown);
+    }
+
+    [Fact]
+    public void adsStartAtTheLevelLoadThatTheConfigNames() {
+      using var server = new ConfigServer();
+      server["fkrs-3.json"]["game"]["init"]["init-ads-at-nth-level-load"] = 2;
+      using var p = new Play();
+      var first = start(p) + run(p, cmds(toLevel1)) + run(p, "trigger Finish") + until(p, "box");
+      Assert.DoesNotContain("[ad]", first);
+      run(p, "click box");
+      until(p, "next");
+      var second = run(p, "click next", "trigger Finish") + until(p, "box");
+      Assert.Contains("[ad] AdMob interstitial shown", second);
+    }
+
+    [Fact]
+    public void noAdsStopsBannersAndInterstitialsButNotRewardedVideos() {
+      using var server = new ConfigServer();
+      using var p = new Play();
+      start(p);
+      Store.BillingService.approvePurchases();
+      try { run(p, "click noAds", "click _buyOneItem"); run(p, "click " + answer(p.screen)); }
+      finally { Store.BillingService.reset(); }
+      Assert.DoesNotContain("noAds", p.screen);
+      Assert.Contains("[ad] AppLovin rewarded video shown", run(p, "click start", "click Desert", "click _watchAd"));
+      var shown = run(p, "click car.Desert Jeep", "click Level 1", "trigger Finish") + until(p, "box");
+      Assert.DoesNotContain("[ad]", shown);
+    }
+
+    [Fact]
+    public void adsEnabledNeverShowsNone() {
+      using var server = new ConfigServer();
+      server["lorvarel.json"]["ads-enabled-when"] = "never";
+      using var p = new Play();
+      var shown = start(p) + run(p, cmds(toLevel1)) + run(p, "trigger Finish") + until(p, "box");
+      Assert.DoesNotContain("[ad]", shown);
+    }
+
+    [Fact]
+    public void inTheEditorTheAdsAnswerThroughDialogs() {
+      using var server = new ConfigServer();
+      using var p = new Play();
+      start(p, editor: true);
+      Assert.Contains("Incentivized ad fully shown?", run(p, "click start", "click Desert", "click _watchAd"));
+      Assert.Contains("screen: worldUnlock", run(p, "click No"));
+      Assert.Contains("car.Desert Jeep", run(p, "click _watchAd", "click Yes"));
+      run(p, "click car.Desert Jeep", "click Level 1", "trigger Finish");
+      Assert.Contains("Interstitial shown?", until(p, "Yes"));
+    }
+
+    [Fact]
+    public void theParentalGateLetsOnlyTheRightAnswerThrough() {
+      using var server = new ConfigServer();
+      using var p = new Play();
+      start(p);
+      var gate = run(p, "click start", "click Desert", "click _buyOneItem");
+      var numbers = Regex.Match(gate, @"texts: ((?:\d+ \| ){6})\d x 5 = \?").Groups[1].Value.Split(" | ", StringSplitOptions.RemoveEmptyEntries);
+      Assert.Equal(6, numbers.Length);
+      Assert.Contains(answer(gate).ToString(), numbers);
+      var wrong = run(p, "click " + numbers.First(n => n != answer(gate).ToString()));
+      Assert.Contains("Wrong answer", wrong);
+      Assert.DoesNotContain("Store: purchase", wrong);
+      gate = run(p, "click Close", "click _buyOneItem");
+      Assert.Contains("Store: purchase fkrs.world.desert: unpaid", run(p, "click " + answer(gate)));
+    }
+
+    [Fact]
+    public void afterThePlayTimeKeptInPrefsTheMascotAsksAndYesOpensTheStore() {
+      using var server = new ConfigServer();
+      server["fkrs-3.json"]["game"]["rate-us"]["delay-seconds"] = 60;
+      using var p = new Play();
+      void finishLevel() { start(p); run(p, cmds(toLevel1)); run(p, "trigger Finish"); until(p, "box"); }
+      finishLevel();
+      Assert.DoesNotContain("Do you like this game?", run(p, "wait 3"));
+      run(p, "wait 60");
+      Assert.Contains("total-time-v2", File.ReadAllText(p.prefs));
+      // The next start counts the play time kept in prefs.
+      finishLevel();
+      Assert.Contains("Do you like this game?", run(p, "wait 3"));
+      Assert.Contains("Do you like this game? | No | Yes", run(p, "click mascotPosSmall"));
+      Assert.Contains("Do you want to rate this game?", run(p, "click Yes"));
+      run(p, "click Yes");
+      Assert.Contains("market://details?id=com.beltelor.game", EngineHost.openedUrls);
+      Assert.Contains("Thank you!", run(p, "wait 2"));
+      // Answered once, it asks no more.
+      finishLevel();
+      Assert.DoesNotContain("Do you like this game?", run(p, "wait 3"));
+    }
+
+    [Fact]
+    public void noLeadsToTheFeedbackFormPostedToTheConfigsUrl() {
+      using var server = new ConfigServer();
+      using var p = new Play();
+      start(p);
+      Assert.Contains("Where can we improve?", run(p, "click rateUsButton", "click mascotPosSmall", "click No"));
+      // Blank feedback is not sent.
+      Assert.Contains("Thank you!", run(p, "click Submit"));
+      Assert.Empty(server.posted);
+      run(p, "click Close", "click rateUsButton", "click mascotPosSmall", "click No", "type Too few levels", "click Submit");
+      var post = Assert.Single(server.posted);
+      Assert.Contains("data=[FKRs] Too few levels", post);
+      Assert.Contains("client_id=", post);
+    }
+
+    [Fact]
+    public void theConsoleListsTheRegisteredCommandsAndRunsOne() {
+      using var server = new ConfigServer();
+      using var p = new Play();
+      start(p);
+      var list = run(p, "console");
+      Assert.Contains("Game: Show RateUs | Short info dialog | Chained dialog", list);
+      Assert.Contains("AdMob: Show config", list);
+      Assert.Contains("Works fine!", run(p, "console Game Short info dialog"));
+    }
+
+    [Fact]
+    public void everyReportedEventReachesGoogleAnalyticsAndFirebase() {
+      using var server = new ConfigServer();
+      using var p = new Play();
+      var shown = start(p) + run(p, "click noAds", "click _buyOneItem");
+      shown += run(p, "click " + answer(p.screen), "click Close", "click backButton(Clone)") + run(p, cmds(toLevel1));
+      shown += run(p, "trigger Finish") + until(p, "box") + run(p, "wait 6");
+      foreach (var e in new[] { "ui_button_click", "world_selected", "car_selected", "level_started", "level_finished", "iap_purchase",
+                 "parental_gate", "tlpads_ad_network_init", "tlpads_try_show_ad" }) {
+        Assert.Contains($"[GA] event category={e} ", shown);
+        Assert.Contains($"[Firebase] {e} ", shown);
+      }
+      Assert.Contains("[GA] appview screen=World Select", shown);
+      Assert.Contains("[Firebase] screen_view name=World Select", shown);
+      Assert.Contains("[GA] timing category=loader_timing", shown);
+      Assert.Contains("[Firebase] loader_timing", shown);
+    }
+
+    [Fact]
+    public void musicAndSoundEffectsPlayOnlyWhileTheirSettingsAreOn() {
+      using var server = new ConfigServer();
+      using var p = new Play();
+      start(p);
+      Assert.Contains("music", sounds(p.screen));
+      Assert.DoesNotContain("music", sounds(run(p, "click settingsButton(Clone)", "click music")));
+      Assert.Contains("music", sounds(run(p, "click music", "click close")));
+      // The game has no control for the sound setting; it is the pref "sounds-enabled".
+      var soundsEnabled = (RxRef<bool>) typeof(Assets.Code.Main).Assembly.GetType("Assets.Code.Settings").GetField("soundsEnabled").GetValue(null);
+      run(p, cmds(toLevel1));
+      soundsEnabled.value = false;
+      try { Assert.DoesNotContain("coin", sounds(run(p, "trigger coin"))); }
+      finally { soundsEnabled.value = true; }
+      Assert.Contains("finish", sounds(run(p, "trigger Finish")));
     }
   }
 }

@@ -22,7 +22,10 @@ public class AppLovin {
     bannerVisible = true;
   }
 
-  public void hideAd() { bannerVisible = false; }
+  public void hideAd() {
+    if (bannerVisible) Console.WriteLine("[ad] AppLovin banner hidden");
+    bannerVisible = false;
+  }
 
   public void preloadInterstitial() {
     interstitialLoaded = true;

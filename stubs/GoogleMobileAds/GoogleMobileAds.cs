@@ -43,7 +43,10 @@ namespace GoogleMobileAds.Api {
       visible = true;
     }
 
-    public void Hide() => visible = false;
+    public void Hide() {
+      if (visible) Console.WriteLine("[ad] AdMob banner hidden");
+      visible = false;
+    }
 
     public void Destroy() => visible = false;
   }

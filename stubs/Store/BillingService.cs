@@ -13,6 +13,12 @@ namespace Store {
     /// <summary>For tests only: purchases from now on end paid (or unpaid again with false).</summary>
     public static void approvePurchases(bool approve = true) => BillingService.approve = approve;
 
+    /// <summary>For tests only: a new store account, that owns nothing and whose purchases end unpaid.</summary>
+    public static void reset() {
+      approve = false;
+      owned.Clear();
+    }
+
     /// <summary>Connects the app, named by its store key; billing is always supported.</summary>
     public static bool connect(string publicKey) => true;
 
@@ -25,7 +31,10 @@ namespace Store {
       return approve;
     }
 
-    /// <summary>The products bought and paid for.</summary>
-    public static IEnumerable<string> ownedProducts() => owned;
+    /// <summary>The products bought and paid for, as a restore of purchases gets them.</summary>
+    public static IEnumerable<string> ownedProducts() {
+      Console.WriteLine($"Store: restore purchases: {(owned.Count == 0 ? "none" : string.Join(", ", owned))}");
+      return owned;
+    }
   }
 }

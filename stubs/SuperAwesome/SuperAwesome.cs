@@ -87,6 +87,7 @@ namespace SuperAwesome {
     public void close() {
       if (!visible) return;
       visible = false;
+      Console.WriteLine("[ad] SuperAwesome banner hidden");
       adDelegate?.adWasClosed(ad.placementId);
     }
   }

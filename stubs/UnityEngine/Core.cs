@@ -8,7 +8,7 @@ namespace UnityEngine {
   public enum RuntimePlatform { WindowsPlayer = 2, Android = 11, IPhonePlayer = 8 }
 
   public static class Application {
-    public static RuntimePlatform platform => RuntimePlatform.Android;
+    public static RuntimePlatform platform => EngineHost.platform;
     public static bool isEditor => EngineHost.isEditor;
     public static bool isPlaying => true;
     public static int targetFrameRate { get; set; } = -1;

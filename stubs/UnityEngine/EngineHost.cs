@@ -11,6 +11,8 @@ namespace UnityEngine {
   public static class EngineHost {
     public const float frameTime = 1f / 60;
     public static bool isEditor;
+    /// Android unless the host starts as on an iPhone.
+    public static RuntimePlatform platform = RuntimePlatform.Android;
     public static string prefsPath = Environment.GetEnvironmentVariable("GAME_PREFS") ?? "playerprefs.json";
     public static readonly List<string> openedUrls = new List<string>();
     public static Vector3 acceleration;
@@ -20,6 +22,8 @@ namespace UnityEngine {
     internal static readonly List<Object> destroyQueue = new List<Object>();
     internal static readonly List<Task> webRequests = new List<Task>();
     internal static readonly List<WebCall> webCalls = new List<WebCall>();
+    /// What Java calls back, delivered on the next frame as the engine does.
+    internal static readonly List<Action> javaCallbacks = new List<Action>();
     internal static readonly HashSet<KeyCode> keysQueued = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>();
     static readonly List<(GameObject go, string kind)> pointerQueue = new List<(GameObject, string)>();
     static readonly Dictionary<string, Action<Scene>> builders = new Dictionary<string, Action<Scene>>();
@@ -78,6 +82,9 @@ namespace UnityEngine {
       webRequests.Clear();
       foreach (var c in webCalls) c.done = true;
       webCalls.Clear();
+      var callbacks = javaCallbacks.ToArray();
+      javaCallbacks.Clear();
+      foreach (var callback in callbacks) callback();
       Time.frameCount++;
       Time.unscaledTime += frameTime;
       Time.realtimeSinceStartup += frameTime;
@@ -251,7 +258,7 @@ namespace UnityEngine {
       ddolScene = new SceneData("DontDestroyOnLoad", -1);
       activeScene = buildingScene = null;
       building = 0;
-      behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); webRequests.Clear(); webCalls.Clear();
+      behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); webRequests.Clear(); webCalls.Clear(); javaCallbacks.Clear();
       keysQueued.Clear(); keysDown.Clear(); pointerQueue.Clear(); sceneOps.Clear();
       builders.Clear(); buildOrder.Clear(); openedUrls.Clear();
       acceleration = Vector3.zero;

@@ -59,7 +59,9 @@ namespace Assets.Code.Init {
     public override void init() {
       base.init();
       lotteryScreen.init(gameCoins, gameCoinsView, gameConfig.coins.lottery);
-      inBuyCoinsScreen.complete(sc.active.map(s => s == buyCoinsScreen));
+      // The level-finished screen's reward box shows the coins itself while it pays them in, and
+      // hides them when it closes; the next screen shows them again.
+      inBuyCoinsScreen.complete(sc.active.map(s => s == buyCoinsScreen || s == screens.levelFinished));
       // Doubling the coins of a won level takes a rewarded video; None when no ad is ready.
       screens.levelFinished.showIncentivized.subscribe(p =>
         p.complete(adsPart.ads.value.flatMap(ads => ads.showIncentivized()))
