@@ -57,6 +57,7 @@ namespace Game.Tests {
     [InlineData("FKRs", "fkrs.coins1", "click buyCoins", "click coins1")]
     [InlineData("Pony", "pony.all", "click start", "click buyAll")]
     [InlineData("Pony", "pony.all", "click start", "click Unicorn")]
+    [InlineData("Pony", "pony.noads", "click noAds", "click _buyOneItem")]
     [InlineData("Advanced", "advanced.all", "click start", "click buyAll")]
     [InlineData("Advanced", "advanced.noads", "click noAds", "click _buyOneItem")]
     public void storePurchaseGoesThroughTheParentalGateAndEndsUnpaid(string flavor, string sku, params string[] commands) {
@@ -271,7 +272,8 @@ namespace Game.Tests {
       using var server = new ConfigServer();
       using var p = new Play();
       p.start("Advanced");
-      Assert.Equal(5, fuel(p.run("click start", "click Forest", "click car.Forest Jeep")));
+      // Another world's level select comes and goes first.
+      Assert.Equal(5, fuel(p.run("click start", "click Desert", "key Escape", "click Forest", "click car.Forest Jeep")));
       p.run("click Level 1", "click playButton", "trigger kill zone");
       until(p, "homeOnLose");
       Assert.Equal(4, fuel(p.run("click homeOnLose")));

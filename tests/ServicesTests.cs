@@ -19,6 +19,7 @@ namespace Game.Tests {
     static readonly string folder = Path.Combine(repo(AppContext.BaseDirectory), "stubs", "config-server");
     readonly HttpListener listener = new HttpListener();
     readonly Dictionary<string, JsonNode> files;
+    readonly string oldUrl = Environment.GetEnvironmentVariable("GAME_CONFIG_URL");
     public readonly List<string> posted = new List<string>();
 
     static string repo(string dir) => Directory.Exists(Path.Combine(dir, "stubs")) ? dir : repo(Path.GetDirectoryName(dir));
@@ -52,7 +53,7 @@ namespace Game.Tests {
     }
 
     public void Dispose() {
-      Environment.SetEnvironmentVariable("GAME_CONFIG_URL", null);
+      Environment.SetEnvironmentVariable("GAME_CONFIG_URL", oldUrl);
       listener.Stop();
     }
   }

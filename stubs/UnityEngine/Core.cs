@@ -57,7 +57,8 @@ namespace UnityEngine {
     static Store data {
       get {
         if (store != null) return store;
-        store = File.Exists(EngineHost.prefsPath)
+        // An empty file (a new temporary one) holds no prefs yet.
+        store = File.Exists(EngineHost.prefsPath) && new FileInfo(EngineHost.prefsPath).Length > 0
           ? JsonSerializer.Deserialize<Store>(File.ReadAllText(EngineHost.prefsPath))
           : new Store();
         return store;

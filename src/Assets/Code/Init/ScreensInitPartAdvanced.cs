@@ -32,7 +32,7 @@ namespace Assets.Code.Init {
   public class ScreensInitPartAdvanced : ScreensInitPart {
     public readonly DataForGameTypeAdvanced gameData;
     public readonly AdvancedGameModel model;
-    public readonly LevelSelectScreenAdvanced levelSelect;
+    public LevelSelectScreenAdvanced levelSelect { get; private set; }
     public readonly bool isLevelTestMode;
 
     public ScreensInitPartAdvanced(
@@ -64,6 +64,11 @@ namespace Assets.Code.Init {
       var advancedScreenElements =
         screens.allScreens.SelectMany(screen => screen.GetComponentsInChildren<IAdvancedScreenElement>(true));
       foreach (var el in advancedScreenElements) el.initAdvanced(model);
+      // Another world's level select is a new one, built when the world changes; it gets the model too.
+      selectedWorld.changes().subscribe(_ => {
+        levelSelect = (LevelSelectScreenAdvanced) screens.levelSelect.currentScreen;
+        foreach (var el in levelSelect.GetComponentsInChildren<IAdvancedScreenElement>(true)) el.initAdvanced(model);
+      });
     }
 
     protected override void onLevelCompleted(LevelCompletedData data) {
