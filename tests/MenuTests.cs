@@ -13,52 +13,12 @@ using Xunit;
 
 namespace Game.Tests {
   public class MenuTests {
-    /// The config server stand-in's documents (stubs/config-server), served on a free loopback port that
-    /// GAME_CONFIG_URL points at. Once stopped, nothing answers there.
-    class Server : IDisposable {
-      public readonly Dictionary<string, string> files;
-      readonly HttpListener listener = new HttpListener();
-
-      public Server() {
-        var dir = AppContext.BaseDirectory;
-        while (!Directory.Exists(Path.Combine(dir, "stubs", "config-server"))) dir = Path.GetDirectoryName(dir);
-        files = Directory.GetFiles(Path.Combine(dir, "stubs", "config-server")).ToDictionary(Path.GetFileName, File.ReadAllText);
-        listener.Prefixes.Add(pointAtFreePort());
-        listener.Start();
-        Task.Run(serve);
-      }
-
-      async Task serve() {
-        while (listener.IsListening) {
-          HttpListenerContext c;
-          try { c = await listener.GetContextAsync(); }
-          catch (Exception) { return; }
-          var found = files.TryGetValue(c.Request.Url.AbsolutePath.TrimStart('/'), out var body);
-          c.Response.StatusCode = found ? 200 : 404;
-          await c.Response.OutputStream.WriteAsync(Encoding.UTF8.GetBytes(body ?? ""));
-          c.Response.Close();
-        }
-      }
-
-      /// Sets GAME_CONFIG_URL to a loopback port where nothing listens; returns that URL.
-      public static string pointAtFreePort() {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        var url = $"http://127.0.0.1:{((IPEndPoint) l.LocalEndpoint).Port}/";
-        l.Stop();
-        Environment.SetEnvironmentVariable("GAME_CONFIG_URL", url);
-        return url;
-      }
-
-      public void Dispose() => listener.Close();
-    }
-
     /// The framework config (lorvarel.json) links a rating page and names an offerwall; the default one neither.
     const string rateButton = "rateUsButton", offerwallButton = "_button";
 
     /// The flavor's game config with no offerwall on the start screen, where the default config puts one.
-    static string noOfferwallOnStart(string json) =>
-      json.Replace("\"show-offerwall-screens\": [\"Start\"]", "\"show-offerwall-screens\": []");
+    static void noOfferwallOnStart(System.Text.Json.Nodes.JsonNode document) =>
+      document["game"]["general"]["show-offerwall-screens"] = new System.Text.Json.Nodes.JsonArray();
 
     static string screen(string view) => Regex.Match(view, "^screen: (.+)$", RegexOptions.Multiline).Groups[1].Value;
 
@@ -68,8 +28,8 @@ namespace Game.Tests {
     [InlineData("Advanced", "advanced-2.json")]
     public void theConfigComesFromTheServerIsCachedAndElseIsTheDefault(string flavor, string document) {
       using var p = new Play();
-      using (var server = new Server()) {
-        server.files[document] = noOfferwallOnStart(server.files[document]);
+      using (var server = new ConfigServer()) {
+        noOfferwallOnStart(server[document]);
         var fetched = p.start(flavor);
         Assert.Contains(rateButton, fetched);
         Assert.DoesNotContain(offerwallButton, fetched);
@@ -79,13 +39,13 @@ namespace Game.Tests {
       Assert.DoesNotContain(offerwallButton, cached);
 
       using var noGameConfig = new Play();
-      using (var server = new Server()) {
-        server.files.Remove(document);
+      using (var server = new ConfigServer()) {
+        server.raw[document] = null;
         // The default game config's offerwall, with the fetched framework config's networks.
         Assert.Contains(offerwallButton, noGameConfig.start(flavor));
       }
 
-      Server.pointAtFreePort();
+      ConfigServer.pointAtFreePort();
       using var noServer = new Play();
       var defaults = noServer.start(flavor);
       Assert.Equal("start", screen(defaults));
@@ -96,10 +56,10 @@ namespace Game.Tests {
     [Fact]
     public void aConfigThatDoesNotParseLeavesTheLastGoodOneInUse() {
       using var p = new Play();
-      using var server = new Server();
-      server.files["fkrs-3.json"] = noOfferwallOnStart(server.files["fkrs-3.json"]);
+      using var server = new ConfigServer();
+      noOfferwallOnStart(server["fkrs-3.json"]);
       p.start();
-      server.files["fkrs-3.json"] = server.files["lorvarel.json"] = "not json";
+      server.raw["fkrs-3.json"] = server.raw["lorvarel.json"] = "not json";
       var shown = p.start();
       Assert.Contains(rateButton, shown);
       Assert.DoesNotContain(offerwallButton, shown);
@@ -109,7 +69,7 @@ namespace Game.Tests {
     [InlineData("FKRs")]
     [InlineData("Advanced")]
     public void theMenusGoToAWorldsCarAndLevelsAndBack(string flavor) {
-      Server.pointAtFreePort();
+      ConfigServer.pointAtFreePort();
       using var p = new Play();
       p.start(flavor);
       Assert.Equal("worldSelect", screen(p.run("click start")));
@@ -126,7 +86,7 @@ namespace Game.Tests {
 
     [Fact]
     public void backClosesAnOpenDialogBeforeItLeavesTheScreen() {
-      Server.pointAtFreePort();
+      ConfigServer.pointAtFreePort();
       using var p = new Play();
       p.start();
       p.run("click start", "click Desert");
@@ -139,7 +99,7 @@ namespace Game.Tests {
 
     [Fact]
     public void ponysMenusGoThroughTheCustomizeScreen() {
-      Server.pointAtFreePort();
+      ConfigServer.pointAtFreePort();
       using var p = new Play();
       p.start("Pony");
       var customize = p.run("click start");
@@ -166,7 +126,7 @@ namespace Game.Tests {
         RedirectStandardInput = true, RedirectStandardOutput = true
       };
       start.Environment["GAME_PREFS"] = prefs;
-      start.Environment["GAME_CONFIG_URL"] = Server.pointAtFreePort();
+      start.Environment["GAME_CONFIG_URL"] = ConfigServer.pointAtFreePort();
       using var process = Process.Start(start);
       process.StandardInput.Write(string.Join("\n", commands.Append("quit")) + "\n");
       process.StandardInput.Close();

@@ -13,51 +13,6 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-  /// The config server on a free loopback port, named by GAME_CONFIG_URL while it runs: serves
-  /// stubs/config-server with a test's changes (the feedback form posts back to it) and keeps what is posted.
-  public class ConfigServer : IDisposable {
-    static readonly string folder = Path.Combine(repo(AppContext.BaseDirectory), "stubs", "config-server");
-    readonly HttpListener listener = new HttpListener();
-    readonly Dictionary<string, JsonNode> files;
-    readonly string oldUrl = Environment.GetEnvironmentVariable("GAME_CONFIG_URL");
-    public readonly List<string> posted = new List<string>();
-
-    static string repo(string dir) => Directory.Exists(Path.Combine(dir, "stubs")) ? dir : repo(Path.GetDirectoryName(dir));
-
-    public ConfigServer() {
-      var probe = new TcpListener(IPAddress.Loopback, 0);
-      probe.Start();
-      var url = $"http://127.0.0.1:{((IPEndPoint) probe.LocalEndpoint).Port}/";
-      probe.Stop();
-      files = Directory.GetFiles(folder, "*.json").ToDictionary(Path.GetFileName, f => JsonNode.Parse(File.ReadAllText(f)));
-      files["lorvarel.json"]["rate-us-form-url"] = url + "rate-us-form";
-      listener.Prefixes.Add(url);
-      listener.Start();
-      Task.Run(serve);
-      Environment.SetEnvironmentVariable("GAME_CONFIG_URL", url);
-    }
-
-    public JsonNode this[string file] => files[file];
-
-    async Task serve() {
-      while (true) {
-        HttpListenerContext c;
-        try { c = await listener.GetContextAsync(); } catch (Exception) { return; }
-        if (c.Request.HttpMethod == "POST")
-          lock (posted) posted.Add(WebUtility.UrlDecode(new StreamReader(c.Request.InputStream).ReadToEnd()));
-        else if (files.TryGetValue(c.Request.Url.AbsolutePath.TrimStart('/'), out var json))
-          c.Response.OutputStream.Write(Encoding.UTF8.GetBytes(json.ToJsonString()));
-        else c.Response.StatusCode = 404;
-        c.Response.Close();
-      }
-    }
-
-    public void Dispose() {
-      Environment.SetEnvironmentVariable("GAME_CONFIG_URL", oldUrl);
-      listener.Stop();
-    }
-  }
-
   public class ServicesTests {
     /// What the game printed while it did that, then what it shows.
     static string printed(Func<string> act) {
