@@ -150,8 +150,10 @@ namespace Host {
       var sb = new StringBuilder();
       var groups = live().GroupBy(go => owner(go)).ToList();
       foreach (var g in groups.OrderBy(g => g.Key == null ? 2 : g.Key is DialogBinding ? 1 : 0)) {
-        var texts = g.SelectMany(go => go.GetComponents<Text>()).Where(t => t.isActiveAndEnabled)
-          .Select(t => t.text).Where(t => !string.IsNullOrWhiteSpace(t)).ToList();
+        // What was typed shows as the input field's text.
+        var texts = g.SelectMany(go => go.GetComponents<Text>()).Where(t => t.isActiveAndEnabled).Select(t => t.text)
+          .Concat(g.SelectMany(go => go.GetComponents<InputField>()).Where(f => f.isActiveAndEnabled).Select(f => f.text))
+          .Where(t => !string.IsNullOrWhiteSpace(t)).ToList();
         var clicks = g.Where(clickable).Select(go => go.name).ToList();
         if (g.Key == null && texts.Count == 0 && clicks.Count == 0 && !g.Any(holdable)) continue;
         sb.AppendLine(g.Key == null ? "other:" : (g.Key is DialogBinding ? "dialog: " : "screen: ") + g.Key.name);
@@ -167,6 +169,9 @@ namespace Host {
         sb.AppendLine(string.Format(CultureInfo.InvariantCulture, "car: x={0:0.0} y={1:0.0} angle={2:0} speed={3:0.0}",
           p.x, p.y, car.body.rotation, car.body.velocity.magnitude));
       }
+      // A level object's camera shake (CameraShake) that still lasts.
+      foreach (var play in Assets.Code.Screens.PlayScreen.instance)
+        if (play.customShakeSeconds > 0) sb.AppendLine("camera: shaking");
       // What the car can meet, and the sounds that play.
       var level = UnityEngine.Object.FindObjectOfType<Level>();
       if (level != null) sb.AppendLine("level: " + string.Join(", ", level.GetComponentsInChildren<Collider2D>().Select(c => c.name)));

@@ -62,6 +62,11 @@ namespace Host {
       toggle<MusicToggle>(main.screens.settings, "music", "Music: on", "Music: off");
       toggle<AccelerometerToggle>(main.screens.settings, "tilt", "[x] Tilt", "[ ] Tilt").enablesAccelerometer = true;
       toggle<AccelerometerToggle>(main.screens.settings, "touch", "[x] Touch", "[ ] Touch");
+      // The redeem-code line holds its button and field, so both hide with it (iOS).
+      under(main.screens.settings, "redeemCodeLine", "redeemCode", "redeemField");
+      // Paying with coins is FKRs' only (its purchases part shows the world's coin button).
+      if (flavor != GameFlavor.FKRs)
+        foreach (var coins in new[] { main.screens.worldUnlock.buyWithCoins, main.screens.carUnlock.buyWithCoins }) coins.gameObject.SetActive(false);
       // The menus live on while levels load in single mode, as the game's scene root does.
       Object.DontDestroyOnLoad(main.gameObject);
       // Saved inactive: the screens controller shows them.

@@ -41,6 +41,10 @@ namespace Game.Tests {
       return url;
     }
 
+    /// Before any test: no config server but a test's own, whatever this machine serves at the default URL.
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void noServerByDefault() => pointAtFreePort();
+
     public JsonNode this[string file] => files[file];
 
     async Task serve() {

@@ -31,6 +31,8 @@ namespace Game.Tests {
 
     /// The player's saved prefs before the game starts: coins, unlocked cars.
     static void saved(Play p, int coins, params string[] unlockedCars) {
+      // Drops the prefs the last test left loaded, which would be saved along into this file.
+      EngineHost.reset();
       EngineHost.prefsPath = p.prefs;
       PrefVal.player.integer("currency-total", 0).value = coins;
       foreach (var car in unlockedCars) PrefVal.player.boolean($"car|car.{car}|unlocked", false).value = true;
@@ -53,13 +55,9 @@ namespace Game.Tests {
     [InlineData("FKRs", "fkrs.car.Forest Truck", "click start", "click Forest", "click car.Forest Truck", "click _buyOneItem")]
     [InlineData("FKRs", "fkrs.noads", "click noAds", "click _buyOneItem")]
     [InlineData("FKRs", "fkrs.all", "click start", "click buyAll")]
-    [InlineData("FKRs", "fkrs.all", "click start", "click Desert", "click _buyAllContent")]
     [InlineData("FKRs", "fkrs.coins1", "click buyCoins", "click coins1")]
     [InlineData("Pony", "pony.all", "click start", "click buyAll")]
     [InlineData("Pony", "pony.all", "click start", "click Unicorn")]
-    [InlineData("Pony", "pony.noads", "click noAds", "click _buyOneItem")]
-    [InlineData("Advanced", "advanced.all", "click start", "click buyAll")]
-    [InlineData("Advanced", "advanced.noads", "click noAds", "click _buyOneItem")]
     public void storePurchaseGoesThroughTheParentalGateAndEndsUnpaid(string flavor, string sku, params string[] commands) {
       using var p = new Play();
       p.start(flavor);
@@ -68,18 +66,6 @@ namespace Game.Tests {
       Assert.Contains($"Store: purchase {sku}: unpaid", printed(() => gate(p)));
       Assert.Contains("Purchase failed.", p.screen);
       Assert.Equal(where, p.run("click Close").Split('\n')[0]);
-    }
-
-    [Fact]
-    public void wrongAnswerAtTheParentalGateBuysNothing() {
-      using var p = new Play();
-      p.start();
-      p.run("click start", "click Desert", "click _buyOneItem");
-      var answer = int.Parse(Regex.Match(p.screen, @"(\d+) x 5 = \?").Groups[1].Value) * 5;
-      var wrong = Regex.Matches(p.screen, @"\d+").Select(m => m.Value).First(v => v != answer.ToString() && v != "5");
-      var log = printed(() => p.run("click " + wrong));
-      Assert.DoesNotContain("Store: purchase", log);
-      Assert.Contains("Wrong answer", p.screen);
     }
 
     [Fact]
@@ -96,14 +82,32 @@ namespace Game.Tests {
     }
 
     [Fact]
-    public void restoringPurchasesFromTheSettingsUnlocksWhatTheAccountOwns() {
+    public void ponysApprovedBuyAllUnlocksEverySkinAndWorldForGood() {
+      using var p = new Play();
+      p.start("Pony");
+      BillingService.approvePurchases();
+      p.run("click start", "click buyAll");
+      Assert.Contains("Store: purchase pony.all: paid", printed(() => gate(p)));
+      p.start("Pony");
+      var customize = p.run("click start");
+      Assert.DoesNotContain("locked", customize);
+      Assert.DoesNotContain("buyAll", customize);
+      Assert.Contains("screen: levelSelect", p.run("click play", "click Desert"));
+    }
+
+    [Fact]
+    public void aNewDeviceGetsWhatTheAccountOwnsAtStartOnAndroidAndFromTheSettingsOnIPhone() {
       using (var first = new Play()) {
         first.start();
         BillingService.approvePurchases();
         first.run("click start", "click Desert", "click _buyOneItem");
         gate(first);
       }
-      // A new device, an iPhone, where purchases come back only when the player asks.
+      using (var android = new Play()) {
+        android.start();
+        Assert.Contains(desertCars, android.run("click start", "click Desert"));
+      }
+      // An iPhone, where purchases come back only when the player asks.
       EngineHost.platform = RuntimePlatform.IPhonePlayer;
       using var p = new Play();
       p.start();

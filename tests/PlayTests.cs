@@ -170,6 +170,8 @@ namespace Game.Tests {
       Assert.Equal(10, car(p.run("trigger boost"))[3]);
       p.run("trigger boost on");
       Assert.Equal(15, car(p.run("trigger boost"))[3]);
+      // A boost acts once.
+      Assert.Equal(15, car(p.run("trigger boost"))[3]);
       Assert.Equal(25, car(p.run("trigger force"))[3]);
       Assert.DoesNotContain(", gate,", p.run("trigger open gate"));
       p.run("trigger camera shake");

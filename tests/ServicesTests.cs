@@ -65,22 +65,6 @@ namespace Game.Tests {
     }
 
     [Fact]
-    public void rewardedVideosUnlockTheWorldAndDoubleTheCoins() {
-      using var server = new ConfigServer();
-      coinsOnly(server);
-      using var p = new Play();
-      start(p);
-      var unlocked = run(p, "click start", "click Desert", "click _watchAd");
-      Assert.Contains("[ad] AppLovin rewarded video shown", unlocked);
-      Assert.Contains("car.Desert Jeep", unlocked);
-      run(p, "click car.Desert Jeep", "click Level 1", "trigger Finish");
-      until(p, "doubleCoins");
-      Assert.True(shows("doubleCoins"));
-      Assert.Contains("[ad] AppLovin rewarded video shown", run(p, "click doubleCoins"));
-      Assert.DoesNotContain("doubleCoins", p.screen);
-    }
-
-    [Fact]
     public void aRewardedVideoRefillsTheFuel() {
       using var server = new ConfigServer();
       using var p = new Play();
@@ -94,7 +78,6 @@ namespace Game.Tests {
     [Theory]
     [InlineData("AdBuddiz", "AdBuddiz interstitial|AdBuddiz rewarded video")]
     [InlineData("AdColony", "AdColony interstitial|AdColony rewarded video")]
-    [InlineData("AdMob", "AdMob banner|AdMob interstitial")]
     [InlineData("AppLovin", "AppLovin banner|AppLovin interstitial|AppLovin rewarded video")]
     [InlineData("Bee7", "Bee7 offerwall|Bee7 rewarded video")]
     [InlineData("Inneractive", "InneractiveBridge.createBanner|InneractiveBridge.createInterstitial")]

@@ -1,5 +1,4 @@
-// Stand-in for the maker's general library: interfaces naming the engine's messages, so that a
-// MonoBehaviour declares which ones it handles.
+// Stand-in for the maker's general library: interfaces naming the engine's messages, so that a MonoBehaviour declares which ones it handles.
 using UnityEngine;
 
 namespace com.beltelor.LORVARELLib.Components.Interfaces {

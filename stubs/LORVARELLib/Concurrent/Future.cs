@@ -1,5 +1,4 @@
-// Stand-in for the maker's general library: futures, values that come later from a promise or a
-// coroutine, and run their callbacks when they do.
+// Stand-in for the maker's general library: futures, values that come later from a promise or a coroutine, and run their callbacks when they do.
 using System.Collections;
 using System.Collections.Generic;
 using com.beltelor.LORVARELLib.Functional;

@@ -1,5 +1,4 @@
-// Stand-in for the maker's general library: its delegates and tuples, in the global namespace so that
-// every file sees them with or without `using System`.
+// Stand-in for the maker's general library: its delegates and tuples, in the global namespace so that every file sees them with or without `using System`.
 
 public delegate void Act<in A>(A a);
 public delegate void Act<in A, in B>(A a, B b);

@@ -1,5 +1,4 @@
-// Stand-in for the maker's general library: reactive values, which push their current value on
-// subscribe and each new one after it.
+// Stand-in for the maker's general library: reactive values, which push their current value on subscribe and each new one after it.
 using System.Collections.Generic;
 using System.Linq;
 using com.beltelor.LORVARELLib.Functional;

@@ -1,4 +1,5 @@
 using Assets.Code.Screens;
+using com.beltelor.LORVARELLib.Concurrent;
 using Screen = Assets.Code.Screens.Screen;
 
 namespace Assets.Code.Init {
@@ -11,6 +12,12 @@ namespace Assets.Code.Init {
     void screenChanged(Screen s) {
       var inPlay = s is PlayScreen;
       if (!inPlay && loadState == LoadState.PLAYING) loadState = LoadState.MENU;
+      // The screen ticks while it is the active one, so its timers count down (fuel refill, timed unlocks).
+      ASync.EveryFrame(() => {
+        if (sc.active.value != s) return false;
+        s.tick();
+        return true;
+      });
 
       backButton.gameObject.SetActive(!hideBackButton(s));
       settingsButton.gameObject.SetActive(s is StartScreen);

@@ -1,5 +1,4 @@
-// Stand-in for the maker's general library: the debug console. Its onShow handlers register
-// commands in groups; the host lists and runs them.
+// Stand-in for the maker's general library: the debug console. Its onShow handlers register commands in groups; the host lists and runs them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
