@@ -14,9 +14,6 @@ namespace UnityEngine {
 
     public GameObject() : this("GameObject") { }
     public GameObject(string name) : this(name, true) { }
-    public GameObject(string name, params Type[] components) : this(name) {
-      foreach (var t in components) AddComponent(t);
-    }
     internal GameObject(string name, bool inScene) {
       this.name = name;
       attach(new RectTransform());
@@ -102,11 +99,9 @@ namespace UnityEngine {
     public GameObject gameObject => go;
     public Transform transform => go.transform;
     public override string name { get => go.name; set => go.name = value; }
-    public string tag { get => go.tag; set => go.tag = value; }
     public bool CompareTag(string t) => go.CompareTag(t);
 
     public T GetComponent<T>() => go.GetComponent<T>();
-    public Component GetComponent(Type type) => go.GetComponent(type);
     public T[] GetComponents<T>() => go.GetComponents<T>();
     public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);

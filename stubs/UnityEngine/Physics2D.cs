@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine {
   public enum ForceMode2D { Force, Impulse }
-  public enum RigidbodyInterpolation2D { None, Interpolate, Extrapolate }
+  public enum RigidbodyInterpolation2D { Interpolate }
 
   public static class Physics2D {
     /// Kept for the game to read; with no ground to stand on, bodies are not pulled by it.

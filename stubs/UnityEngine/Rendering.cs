@@ -2,7 +2,7 @@
 using System;
 
 namespace UnityEngine {
-  public enum TransparencySortMode { Default, Perspective, Orthographic }
+  public enum TransparencySortMode { Orthographic }
 
   public class Camera : Behaviour {
     public int cullingMask = -1;
@@ -18,7 +18,6 @@ namespace UnityEngine {
   }
 
   public class Renderer : Component {
-    public bool enabled = true;
     public Material sharedMaterial;
   }
 
@@ -54,7 +53,6 @@ namespace UnityEngine {
 
   public struct Keyframe {
     public float time, value;
-    public Keyframe(float time, float value) { this.time = time; this.value = value; }
   }
 
   /// Straight lines between the keys, held flat before the first and after the last.
@@ -95,7 +93,6 @@ namespace UnityEngine {
 
     public void Play() { isPlaying = true; time = 0; }
     public void Stop() => isPlaying = false;
-    public void Pause() => isPlaying = false;
   }
 }
 

@@ -6,7 +6,6 @@ public delegate void Act<in A, in B, in C>(A a, B b, C c);
 public delegate R Fn<out R>();
 public delegate R Fn<in A, out R>(A a);
 public delegate R Fn<in A, in B, out R>(A a, B b);
-public delegate R Fn<in A, in B, in C, out R>(A a, B b, C c);
 
 public struct Tpl<A, B> {
   public readonly A _1;

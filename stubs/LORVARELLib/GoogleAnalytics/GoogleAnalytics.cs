@@ -9,8 +9,6 @@ namespace com.beltelor.GoogleAnalytics {
   public class GAEvent {
     public readonly string category, action, label;
     public readonly int? value;
-    public readonly IDictionary<int, string> customDimensions;
-    public readonly IDictionary<int, float> customMetrics;
     public readonly Option<GAReferrer> referrer;
 
     public GAEvent(
@@ -22,8 +20,6 @@ namespace com.beltelor.GoogleAnalytics {
       this.action = action;
       this.label = label;
       this.value = value;
-      this.customDimensions = customDimensions;
-      this.customMetrics = customMetrics;
       this.referrer = referrer;
     }
 
@@ -34,8 +30,6 @@ namespace com.beltelor.GoogleAnalytics {
   public class GATiming {
     public readonly string category, variable, label;
     public readonly int timeMs;
-    public readonly IDictionary<int, string> customDimensions;
-    public readonly IDictionary<int, float> customMetrics;
     public readonly Option<GAReferrer> referrer;
 
     public GATiming(
@@ -47,8 +41,6 @@ namespace com.beltelor.GoogleAnalytics {
       this.variable = variable;
       this.timeMs = timeMs;
       this.label = label;
-      this.customDimensions = customDimensions;
-      this.customMetrics = customMetrics;
       this.referrer = referrer;
     }
 
@@ -64,12 +56,7 @@ namespace com.beltelor.GoogleAnalytics {
 
   /// <summary>The client: prints each hit instead of sending it.</summary>
   public class GAClient {
-    public readonly string trackingId, clientId;
-
-    public GAClient(string trackingId, string clientId) {
-      this.trackingId = trackingId;
-      this.clientId = clientId;
-    }
+    public GAClient(string trackingId, string clientId) { }
 
     public void send(GAEvent e) => print("event " + e);
     public void send(GATiming t) => print("timing " + t);

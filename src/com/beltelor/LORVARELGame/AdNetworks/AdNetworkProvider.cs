@@ -8,7 +8,6 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
   /// One network whose SDK is set up: the builders of the ad formats it offers.
   /// </summary>
   public class AdNetworkProvider {
-    public readonly AdNetwork network;
     public readonly AdNetworkSignals signals;
     public readonly Option<Fn<BannerCfg.Type, BannerFns>> createBannerFns;
     public readonly Option<Fn<InterstitialFns>> createInterstitialFns;
@@ -16,11 +15,10 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     public readonly Option<Fn<LorvarelOfferwall>> createOfferwall;
 
     AdNetworkProvider(
-      AdNetwork network, AdNetworkSignals signals,
+      AdNetworkSignals signals,
       Option<Fn<BannerCfg.Type, BannerFns>> createBannerFns, Option<Fn<InterstitialFns>> createInterstitialFns,
       Option<Fn<IncentivizedFns>> createIncentivizedFns, Option<Fn<LorvarelOfferwall>> createOfferwall
     ) {
-      this.network = network;
       this.signals = signals;
       this.createBannerFns = createBannerFns;
       this.createInterstitialFns = createInterstitialFns;
@@ -80,7 +78,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         var res = init(initData);
         var data = res.data;
         return F.some(new AdNetworkProvider(
-          network, res.signals,
+          res.signals,
           F.opt(createBannerFns).map(f => (Fn<BannerCfg.Type, BannerFns>) (type => f(data, type))),
           F.opt(createInterstitialFns).map(f => (Fn<InterstitialFns>) (() => f(data))),
           F.opt(createIncentivizedFns).map(f => (Fn<IncentivizedFns>) (() => f(data))),
