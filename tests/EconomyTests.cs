@@ -18,16 +18,7 @@ namespace Game.Tests {
     }
 
     /// Answers the parental gate's question.
-    static string gate(Play p) => p.run("click " + int.Parse(Regex.Match(p.screen, @"(\d+) x 5 = \?").Groups[1].Value) * 5);
-
-    /// What the game printed while it ran.
-    static string printed(Action run) {
-      var old = Console.Out;
-      var o = new StringWriter();
-      Console.SetOut(o);
-      try { run(); } finally { Console.SetOut(old); }
-      return o.ToString();
-    }
+    static string gate(Play p) => p.run("click " + Play.gateAnswer(p.screen));
 
     /// The player's saved prefs before the game starts: coins, unlocked cars.
     static void saved(Play p, int coins, params string[] unlockedCars) {
@@ -63,7 +54,7 @@ namespace Game.Tests {
       p.start(flavor);
       var where = p.run(commands.SkipLast(1).ToArray()).Split('\n')[0];
       Assert.Contains("screen: parentalGate", p.run(commands.Last()));
-      Assert.Contains($"Store: purchase {sku}: unpaid", printed(() => gate(p)));
+      Assert.Contains($"Store: purchase {sku}: unpaid", Play.printed(() => gate(p)));
       Assert.Contains("Purchase failed.", p.screen);
       Assert.Equal(where, p.run("click Close").Split('\n')[0]);
     }
@@ -74,7 +65,7 @@ namespace Game.Tests {
       p.start();
       BillingService.approvePurchases();
       p.run("click start", "click Desert", "click _buyOneItem");
-      Assert.Contains("Store: purchase fkrs.world.desert: paid", printed(() => gate(p)));
+      Assert.Contains("Store: purchase fkrs.world.desert: paid", Play.printed(() => gate(p)));
       Assert.Contains("screen: worldSelect", p.screen);
       Assert.Contains(desertCars, p.run("click Desert"));
       p.start();
@@ -87,7 +78,7 @@ namespace Game.Tests {
       p.start("Pony");
       BillingService.approvePurchases();
       p.run("click start", "click buyAll");
-      Assert.Contains("Store: purchase pony.all: paid", printed(() => gate(p)));
+      Assert.Contains("Store: purchase pony.all: paid", Play.printed(() => gate(p)));
       p.start("Pony");
       var customize = p.run("click start");
       Assert.DoesNotContain("locked", customize);
@@ -113,7 +104,7 @@ namespace Game.Tests {
       p.start();
       Assert.Contains(desertUnlock, p.run("click start", "click Desert"));
       p.run("key Escape", "key Escape", "click settingsButton(Clone)");
-      Assert.Contains("fkrs.world.desert", printed(() => p.run("click restorePurchases")));
+      Assert.Contains("fkrs.world.desert", Play.printed(() => p.run("click restorePurchases")));
       Assert.Contains(desertCars, p.run("click close", "click start", "click Desert"));
     }
 
@@ -124,7 +115,7 @@ namespace Game.Tests {
       using var p = new Play();
       p.start();
       Assert.Contains("_watchAd", p.run("click start", "click Desert"));
-      Assert.Contains("AppLovin rewarded video shown", printed(() => p.run("click _watchAd")));
+      Assert.Contains("AppLovin rewarded video shown", Play.printed(() => p.run("click _watchAd")));
       Assert.Contains(desertCars, p.screen);
       Assert.Contains(desertCars, p.run("key Escape", "click Desert"));
       p.run("click car.Desert Jeep", "click Level 1", "hold goButton 1");
@@ -253,7 +244,7 @@ namespace Game.Tests {
       p.run("click start", "click Forest", "click car.Forest Jeep", "click Level 1", "hold goButton 10", "trigger Finish");
       until(p, "doubleCoins");
       var won = int.Parse(Regex.Match(p.screen, @"\d+s \| (\d+)").Groups[1].Value);
-      Assert.Contains("AppLovin rewarded video shown", printed(() => p.run("click doubleCoins")));
+      Assert.Contains("AppLovin rewarded video shown", Play.printed(() => p.run("click doubleCoins")));
       until(p, "homeOnWin");
       Assert.Equal(2 * won, wallet(p.run("click homeOnWin")));
     }
@@ -289,9 +280,9 @@ namespace Game.Tests {
       }
       Assert.Contains("buyRefill", p.screen);
       Assert.Equal(0, fuel(p.screen));
-      Assert.Contains("Store: purchase advanced.fuel: unpaid", printed(() => p.run("click buyRefill")));
+      Assert.Contains("Store: purchase advanced.fuel: unpaid", Play.printed(() => p.run("click buyRefill")));
       Assert.Contains("Purchase failed.", p.screen);
-      Assert.Contains("AppLovin rewarded video shown", printed(() => p.run("click Close", "click watchVideo")));
+      Assert.Contains("AppLovin rewarded video shown", Play.printed(() => p.run("click Close", "click watchVideo")));
       Assert.Equal(1, fuel(p.screen));
       Assert.DoesNotContain("buyRefill", p.screen);
     }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -27,6 +28,18 @@ namespace Game.Tests {
       foreach (var c in commands) screen = game.run(c);
       return screen;
     }
+
+    /// What the game printed while it ran.
+    public static string printed(Action run) {
+      var old = Console.Out;
+      var o = new StringWriter();
+      Console.SetOut(o);
+      try { run(); } finally { Console.SetOut(old); }
+      return o.ToString();
+    }
+
+    /// The right answer to the parental gate's question "a x 5 = ?" in the view.
+    public static int gateAnswer(string view) => int.Parse(Regex.Match(view, @"(\d+) x 5 = \?").Groups[1].Value) * 5;
 
     public void Dispose() => File.Delete(prefs);
   }

@@ -16,13 +16,8 @@ namespace Game.Tests {
   public class ServicesTests {
     /// What the game printed while it did that, then what it shows.
     static string printed(Func<string> act) {
-      var output = new StringWriter();
-      var old = Console.Out;
-      Console.SetOut(output);
-      try {
-        var view = act();
-        return output + view;
-      } finally { Console.SetOut(old); }
+      var view = "";
+      return Play.printed(() => view = act()) + view;
     }
 
     static string start(Play p, string flavor = "FKRs", bool editor = false) => printed(() => p.start(flavor, editor));
@@ -36,8 +31,6 @@ namespace Game.Tests {
     }
 
     static bool shows(string name) => Host.GameHost.find(name) != null;
-
-    static int answer(string view) => int.Parse(Regex.Match(view, @"(\d) x 5 = \?").Groups[1].Value) * 5;
 
     static string sounds(string view) => view.Split('\n').FirstOrDefault(l => l.StartsWith("sounds:")) ?? "";
 
@@ -116,7 +109,7 @@ namespace Game.Tests {
       using var p = new Play();
       start(p);
       Store.BillingService.approvePurchases();
-      try { run(p, "click noAds", "click _buyOneItem"); run(p, "click " + answer(p.screen)); }
+      try { run(p, "click noAds", "click _buyOneItem"); run(p, "click " + Play.gateAnswer(p.screen)); }
       finally { Store.BillingService.reset(); }
       Assert.DoesNotContain("noAds", p.screen);
       Assert.Contains("[ad] AppLovin rewarded video shown", run(p, "click start", "click Desert", "click _watchAd"));
@@ -153,12 +146,12 @@ namespace Game.Tests {
       var gate = run(p, "click start", "click Desert", "click _buyOneItem");
       var numbers = Regex.Match(gate, @"texts: ((?:\d+ \| ){6})\d x 5 = \?").Groups[1].Value.Split(" | ", StringSplitOptions.RemoveEmptyEntries);
       Assert.Equal(6, numbers.Length);
-      Assert.Contains(answer(gate).ToString(), numbers);
-      var wrong = run(p, "click " + numbers.First(n => n != answer(gate).ToString()));
+      Assert.Contains(Play.gateAnswer(gate).ToString(), numbers);
+      var wrong = run(p, "click " + numbers.First(n => n != Play.gateAnswer(gate).ToString()));
       Assert.Contains("Wrong answer", wrong);
       Assert.DoesNotContain("Store: purchase", wrong);
       gate = run(p, "click Close", "click _buyOneItem");
-      Assert.Contains("Store: purchase fkrs.world.desert: unpaid", run(p, "click " + answer(gate)));
+      Assert.Contains("Store: purchase fkrs.world.desert: unpaid", run(p, "click " + Play.gateAnswer(gate)));
     }
 
     [Fact]
@@ -215,7 +208,7 @@ namespace Game.Tests {
       using var server = new ConfigServer();
       using var p = new Play();
       var shown = start(p) + run(p, "click noAds", "click _buyOneItem");
-      shown += run(p, "click " + answer(p.screen), "click Close", "click backButton(Clone)") + run(p, cmds(toLevel1));
+      shown += run(p, "click " + Play.gateAnswer(p.screen), "click Close", "click backButton(Clone)") + run(p, cmds(toLevel1));
       shown += run(p, "trigger Finish") + until(p, "box") + run(p, "wait 6");
       foreach (var e in new[] { "ui_button_click", "world_selected", "car_selected", "level_started", "level_finished", "iap_purchase",
                  "parental_gate", "tlpads_ad_network_init", "tlpads_try_show_ad" }) {
