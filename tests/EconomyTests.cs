@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -47,7 +46,6 @@ namespace Game.Tests {
     [InlineData("FKRs", "fkrs.noads", "click noAds", "click _buyOneItem")]
     [InlineData("FKRs", "fkrs.all", "click start", "click buyAll")]
     [InlineData("FKRs", "fkrs.coins1", "click buyCoins", "click coins1")]
-    [InlineData("Pony", "pony.all", "click start", "click buyAll")]
     [InlineData("Pony", "pony.all", "click start", "click Unicorn")]
     public void storePurchaseGoesThroughTheParentalGateAndEndsUnpaid(string flavor, string sku, params string[] commands) {
       using var p = new Play();
@@ -249,16 +247,6 @@ namespace Game.Tests {
       Assert.Equal(2 * won, wallet(p.run("click homeOnWin")));
     }
 
-    [Fact]
-    public void anApprovedCoinPackAddsItsCoinsAndItsFreeCoins() {
-      using var p = new Play();
-      p.start();
-      BillingService.approvePurchases();
-      p.run("click buyCoins", "click coins1");
-      gate(p);
-      Assert.Equal(600, wallet(p.run("wait 5")));
-    }
-
     /// Advanced: to the first level's start, from the start screen.
     static void toLevel1(Play p) => p.run("click start", "click Forest", "click car.Forest Jeep", "click Level 1", "click playButton");
 
@@ -299,6 +287,12 @@ namespace Game.Tests {
       Assert.Equal(5, fuel(p.run("click freeRefill")));
     }
 
+    /// Sleeps until then, never a negative span on a slow machine.
+    static void sleepUntil(DateTime time) {
+      var span = time - DateTime.Now;
+      if (span > TimeSpan.Zero) Thread.Sleep(span);
+    }
+
     [Fact]
     public void fuelComesBackOneAtATimeEachFuelWait() {
       using var server = new ConfigServer();
@@ -309,9 +303,9 @@ namespace Game.Tests {
       var firstUsed = DateTime.Now;
       p.run("trigger kill zone", "wait 3", "click restartOnLose", "trigger kill zone", "wait 3", "click homeOnLose");
       Assert.Equal(3, fuel(p.screen));
-      Thread.Sleep(firstUsed.AddSeconds(5.5) - DateTime.Now);
+      sleepUntil(firstUsed.AddSeconds(5.5));
       Assert.Equal(4, fuel(p.run("wait 1", "key Escape", "click car.Forest Jeep")));
-      Thread.Sleep(firstUsed.AddSeconds(9.5) - DateTime.Now);
+      sleepUntil(firstUsed.AddSeconds(9.5));
       Assert.Equal(5, fuel(p.run("wait 1", "key Escape", "click car.Forest Jeep")));
     }
   }

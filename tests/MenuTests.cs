@@ -1,13 +1,7 @@
-using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
 using Host;
 using Xunit;
 
@@ -152,6 +146,23 @@ namespace Game.Tests {
       Assert.DoesNotContain("sounds: music", second[0]);
       Assert.Contains("Music: off | [x] Tilt | [ ] Touch", second[1]);
       Assert.Equal("start", screen(second[2]));
+    }
+
+    [Fact]
+    public void soundEffectsPlayOnlyWhileTheirPrefIsOn() {
+      using var p = new Play();
+      var toCoin = new[] { "click start", "click Forest", "click car.Forest Jeep", "click Level 1", "trigger coin" };
+      Assert.Matches("sounds: .*coin", program(p.prefs, toCoin)[5]);
+      // The game has no control for the sound setting: it is the pref "sounds-enabled", read at start.
+      File.WriteAllText(p.prefs, "{\"ints\": {\"sounds-enabled\": 0}}");
+      Assert.DoesNotMatch("sounds: .*coin", program(p.prefs, toCoin)[5]);
+    }
+
+    [Fact]
+    public void aRedeemCodeThatBatchDoesNotKnowIsNotValid() {
+      using var p = new Play();
+      p.start();
+      Assert.Contains("This code is not valid.", p.run("click settingsButton(Clone)", "type ABC", "click redeemCode"));
     }
   }
 }

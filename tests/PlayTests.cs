@@ -51,7 +51,7 @@ namespace Game.Tests {
     // The jobs.
 
     [Theory]
-    [InlineData("FKRs", "")]
+    [InlineData("FKRs", "click: box")]
     [InlineData("Pony", "| 20")]
     [InlineData("Advanced", "★ | ★ | ☆ | ★")]
     public void aWonLevelIsSavedAndOpensTheNextOneAfterARestart(string flavor, string result) {

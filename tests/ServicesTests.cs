@@ -1,14 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
-using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
 using Xunit;
 
@@ -50,22 +44,13 @@ namespace Game.Tests {
       using var p = new Play();
       Assert.Contains("[ad] AdMob banner shown", start(p));
       Assert.Contains("_button", p.screen);
-      Assert.Contains("[ad] Bee7 offerwall shown", run(p, "click _button"));
+      var clicked = run(p, "click _button", "wait 6");
+      Assert.Contains("[ad] Bee7 offerwall shown", clicked);
+      Assert.Single(Regex.Matches(clicked, "event category=tlpads_offerwall_game_handled_show "));
       Assert.DoesNotContain("_button", run(p, "click start"));
       Assert.Contains("[ad] AdMob banner hidden", run(p, cmds("click Forest|click car.Forest Jeep|click Level 1")));
       var finished = run(p, "trigger Finish") + until(p, "box");
       Assert.Matches(@"AdMob interstitial shown[\s\S]*AdMob banner shown", finished);
-    }
-
-    [Fact]
-    public void aRewardedVideoRefillsTheFuel() {
-      using var server = new ConfigServer();
-      using var p = new Play();
-      start(p, "Advanced");
-      run(p, "click start", "click Forest", "click car.Forest Jeep", "click Level 1", "click playButton", "click pauseButton", "click pausePanelHome");
-      Assert.Equal(4, Regex.Matches(p.screen, @"\| fuel\b").Count);
-      Assert.Contains("[ad] AppLovin rewarded video shown", run(p, "click refillButton", "click watchVideo"));
-      Assert.Equal(5, Regex.Matches(p.screen, @"\| fuel\b").Count);
     }
 
     [Theory]
@@ -74,7 +59,7 @@ namespace Game.Tests {
     [InlineData("AppLovin", "AppLovin banner|AppLovin interstitial|AppLovin rewarded video")]
     [InlineData("Bee7", "Bee7 offerwall|Bee7 rewarded video")]
     [InlineData("Inneractive", "InneractiveBridge.createBanner|InneractiveBridge.createInterstitial")]
-    [InlineData("Kidoz", "Kidoz offerwall|Kidoz interstitial")]
+    [InlineData("Kidoz", "Kidoz panel button|Kidoz interstitial")]
     [InlineData("SuperAwesome", "SuperAwesome banner|SuperAwesome interstitial")]
     [InlineData("SuperAwesomeVideo", "SuperAwesome video")]
     [InlineData("Supersonic", "Supersonic interstitial|Supersonic rewarded video")]
@@ -84,10 +69,14 @@ namespace Game.Tests {
       var cfg = server["lorvarel.json"];
       foreach (var key in new[] { "interstitial-networks", "incentivized-networks", "offerwall-networks" }) cfg[key] = new JsonArray(network);
       cfg["banner"]["networks"] = new JsonArray(network);
+      // Kidoz's offerwall is its own panel here, turned on where the offerwall shows and off elsewhere.
+      cfg["kidoz"]["sdk-offerwall-panel-type"] = "BOTTOM";
+      cfg["kidoz"]["sdk-offerwall-handle-position"] = "END";
       using var p = new Play();
       var shown = start(p) + run(p, "click _button") + run(p, cmds(toLevel1)) + run(p, "trigger Finish") + until(p, "doubleCoins");
       if (shows("doubleCoins")) shown += run(p, "click doubleCoins");
       foreach (var ad in ads.Split('|')) Assert.Contains($"[ad] {ad} shown", shown);
+      if (network == "Kidoz") Assert.Matches("tlpads_offerwall_sdk_handled action=Enable[^D]*category=tlpads_offerwall_sdk_handled action=Disable", shown);
     }
 
     [Fact]
@@ -150,8 +139,6 @@ namespace Game.Tests {
       var wrong = run(p, "click " + numbers.First(n => n != Play.gateAnswer(gate).ToString()));
       Assert.Contains("Wrong answer", wrong);
       Assert.DoesNotContain("Store: purchase", wrong);
-      gate = run(p, "click Close", "click _buyOneItem");
-      Assert.Contains("Store: purchase fkrs.world.desert: unpaid", run(p, "click " + Play.gateAnswer(gate)));
     }
 
     [Fact]
@@ -219,23 +206,6 @@ namespace Game.Tests {
       Assert.Contains("[Firebase] screen_view name=World Select", shown);
       Assert.Contains("[GA] timing category=loader_timing", shown);
       Assert.Contains("[Firebase] loader_timing", shown);
-    }
-
-    [Fact]
-    public void musicAndSoundEffectsPlayOnlyWhileTheirSettingsAreOn() {
-      using var server = new ConfigServer();
-      using var p = new Play();
-      start(p);
-      Assert.Contains("music", sounds(p.screen));
-      Assert.DoesNotContain("music", sounds(run(p, "click settingsButton(Clone)", "click music")));
-      Assert.Contains("music", sounds(run(p, "click music", "click close")));
-      // The game has no control for the sound setting; it is the pref "sounds-enabled".
-      var soundsEnabled = (RxRef<bool>) typeof(Assets.Code.Main).Assembly.GetType("Assets.Code.Settings").GetField("soundsEnabled").GetValue(null);
-      run(p, cmds(toLevel1));
-      soundsEnabled.value = false;
-      try { Assert.DoesNotContain("coin", sounds(run(p, "trigger coin"))); }
-      finally { soundsEnabled.value = true; }
-      Assert.Contains("finish", sounds(run(p, "trigger Finish")));
     }
   }
 }

@@ -29,7 +29,10 @@ namespace KidozSDK {
       return 0;
     }
 
-    public static int changePanelVisibility(bool visible) => 0;
+    public static int changePanelVisibility(bool visible) {
+      Console.WriteLine(visible ? "[ad] Kidoz panel button shown" : "[ad] Kidoz panel button hidden");
+      return 0;
+    }
 
     /// <summary>The panel's content opens and is closed again.</summary>
     public static int expandPanelView() {

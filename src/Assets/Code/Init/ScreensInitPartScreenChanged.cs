@@ -38,12 +38,15 @@ namespace Assets.Code.Init {
         }
       }
 
-      // Only an offerwall that the game shows has a button.
-      var offerwallShown =
-        adsPart.offerwallF.value.exists(ow => ow.fns.leftValue.isSome)
-        && s.isScreenNameInList(adsPart.showOfferwallScreens.Keys);
+      // Only an offerwall that the game shows has a button; the SDK's own is turned on and off.
+      var offerwallScreen = s.isScreenNameInList(adsPart.showOfferwallScreens.Keys);
+      var offerwallShown = adsPart.offerwallF.value.exists(ow => ow.fns.leftValue.isSome) && offerwallScreen;
       adsPart.offerwall.button.gameObject.SetActive(offerwallShown);
       if (offerwallShown) adsPart.offerwall.setPosition(inPlay);
+      foreach (var ow in adsPart.offerwallF.value) foreach (var sdk in ow.fns.rightValue) {
+        if (offerwallScreen) sdk.enable();
+        else sdk.disable();
+      }
     }
   }
 }

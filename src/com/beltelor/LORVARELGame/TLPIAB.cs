@@ -4,6 +4,7 @@ using com.beltelor.LORVARELGame.Analytics;
 using com.beltelor.LORVARELGame.Purchases;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
 using Store;
@@ -35,13 +36,8 @@ namespace com.beltelor.LORVARELGame {
 
     public IPrefStoredPurchase getPurchase(string sku) => get(sku);
 
-    PrefStoredPurchase get(string sku) {
-      if (!purchases.TryGetValue(sku, out var purchase)) {
-        purchase = new PrefStoredPurchase(sku);
-        purchases[sku] = purchase;
-      }
-      return purchase;
-    }
+    PrefStoredPurchase get(string sku) =>
+      purchases.get(sku).getOrElse(() => purchases[sku] = new PrefStoredPurchase(sku));
 
     class SupportedIAB : ITLPSupportedIAB {
       readonly TLPIAB iab;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using GreedyGame.Runtime;
@@ -52,7 +53,7 @@ namespace Assets.Code.Ads.GreedyGame {
     public Future<bool> init() => textures.map(_ => true);
 
     public Option<Texture2D> unitTexture(string unitId) =>
-      textures.value.flatMap(d => d.TryGetValue(unitId, out var texture) ? F.some(texture) : F.none<Texture2D>());
+      textures.value.flatMap(d => d.get(unitId));
 
     public void unitClicked(string unitId) => Log.info("GreedyGame engagement window: " + unitId);
   }

@@ -25,8 +25,8 @@ namespace Assets.Code.Screens.Unlock {
 
     protected override void init() {
       base.init();
-      // Before ads are wired, the button is visible only when testing shortcuts allow faking a
-      // watched ad.
+      // The button is visible when ads wired before this have an incentivized ad, or when testing
+      // shortcuts allow faking a watched ad.
       _watchAd.gameObject.SetActive(allowFakeWatchingAds || adsOpt.exists(ads => ads.incentivizedAdAvailable.value));
       _watchAd.onClick.subscribe(_ => {
         // A reward is faked only when no ad could be shown, either no ads instance or
@@ -47,7 +47,7 @@ namespace Assets.Code.Screens.Unlock {
 
     public void init(LORVARELAds ads) {
       this.adsOpt = ads.some();
-      // Visibility follows ad availability from now on, overriding the initial state set in
+      // Visibility follows ad availability from now on, whether this comes before or after
       // init().
       ads.incentivizedAdAvailable.subscribe(hasInc => {
         _watchAd.gameObject.SetActive(hasInc || allowFakeWatchingAds);

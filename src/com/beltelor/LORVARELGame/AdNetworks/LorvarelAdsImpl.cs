@@ -3,6 +3,7 @@ using System.Linq;
 using com.beltelor.LORVARELGame.Analytics;
 using com.beltelor.LORVARELGame.Configuration;
 using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;
 using com.beltelor.LORVARELLib.Utilities;
@@ -66,15 +67,15 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
 
     ImmutableArray<A> build<A>(ImmutableArray<AdNetwork> networks, Fn<AdNetworkProvider, Option<A>> create) =>
       networks
-        .Select(n => providers.TryGetValue(n, out var p) ? create(p) : F.none<A>())
+        .Select(n => providers.get(n).flatMap(create))
         .Where(a => a.isSome).Select(a => a.get).ToImmutableArray();
 
-    /// <summary>The offerwall, reporting each time it is opened or turned on or off.</summary>
+    /// <summary>
+    /// The offerwall, reporting each time the SDK's own is turned on or off; the game's offerwall
+    /// button reports its clicks itself.
+    /// </summary>
     LorvarelOfferwall reporting(LorvarelOfferwall offerwall) => new LorvarelOfferwall(offerwall.fns.fold(
-      g => Either<GameHandledOfferwallFns, SdkHandledOfferwallFns>.Left(new GameHandledOfferwallFns(g.network, g.ready, () => {
-        analytics.report(new AE_LORVARELAds_Offerwall_GameHandledShow(g.network, g.ready.value));
-        g.show();
-      })),
+      Either<GameHandledOfferwallFns, SdkHandledOfferwallFns>.Left,
       s => Either<GameHandledOfferwallFns, SdkHandledOfferwallFns>.Right(new SdkHandledOfferwallFns(s.network, () => {
         analytics.report(new AE_LORVARELAds_Offerwall_SDKHandled(s.network, AE_LORVARELAds_Offerwall_SDKHandled.Action.Enable));
         s.enable();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using com.beltelor.GoogleAnalytics;
 using com.beltelor.LORVARELLib.Android.Bindings.com.google.firebase.analytics;
 using com.beltelor.LORVARELLib.Concurrent;
+using com.beltelor.LORVARELLib.Functional;
 
 namespace com.beltelor.LORVARELGame.Analytics {
   public class LORVARELAnalyticsSettings {
@@ -38,11 +39,11 @@ namespace com.beltelor.LORVARELGame.Analytics {
     }
 
     public void report(IAnalyticsEvent data, bool immediate = false) {
-      if (data is IConvertableToGAEvent e) queue.Add(() => gaClient.send(e.toGA()));
-      if (data is IConvertableToGAEvents es) foreach (var ga in es.toGA()) queue.Add(() => gaClient.send(ga));
-      if (data is IConvertableToGATimings ts) foreach (var ga in ts.toGA()) queue.Add(() => gaClient.send(ga));
-      if (data is IConvertableToGAAppView v) queue.Add(() => gaClient.send(v.toGA()));
-      if (data is IFirebaseEvent f) queue.Add(() => firebaseAnalytics.logEvent(f.eventName, f.firebaseParams()));
+      foreach (var e in F.opt(data as IConvertableToGAEvent)) queue.Add(() => gaClient.send(e.toGA()));
+      foreach (var es in F.opt(data as IConvertableToGAEvents)) foreach (var ga in es.toGA()) queue.Add(() => gaClient.send(ga));
+      foreach (var ts in F.opt(data as IConvertableToGATimings)) foreach (var ga in ts.toGA()) queue.Add(() => gaClient.send(ga));
+      foreach (var v in F.opt(data as IConvertableToGAAppView)) queue.Add(() => gaClient.send(v.toGA()));
+      foreach (var f in F.opt(data as IFirebaseEvent)) queue.Add(() => firebaseAnalytics.logEvent(f.eventName, f.firebaseParams()));
       if (immediate) dispatch();
     }
 

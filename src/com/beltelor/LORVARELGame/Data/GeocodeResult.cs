@@ -7,7 +7,7 @@ namespace com.beltelor.LORVARELGame.Data {
     public ZipCode(Option<string> value) { this.value = value; }
 
     public bool Equals(ZipCode other) => value.Equals(other.value);
-    public override bool Equals(object obj) => obj is ZipCode other && Equals(other);
+    public override bool Equals(object obj) => obj is ZipCode && Equals((ZipCode) obj);
     public override int GetHashCode() => value.GetHashCode();
   }
 
