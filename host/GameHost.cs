@@ -83,11 +83,20 @@ namespace Host {
           EngineHost.stepSeconds(float.Parse(arg, CultureInfo.InvariantCulture));
           return view();
         case "trigger":
+        case "collide":
           var car = UnityEngine.Object.FindObjectOfType<BaseCar>();
           var other = live().FirstOrDefault(go => go.name == arg);
           if (car == null || other == null) return $"no car or no object named '{arg}'";
+          if (words[0] == "collide") {
+            // A solid object: the car's body and its wheels hit it.
+            foreach (var part in car.wheels.Select(w => w.gameObject).Prepend(car.body.gameObject)) EngineHost.collide(part, other);
+            break;
+          }
           EngineHost.trigger(car.gameObject, other);
-          break;
+          // The car passes through: it leaves the trigger once the command's time has run.
+          EngineHost.stepSeconds(settleSeconds);
+          EngineHost.trigger(car.gameObject, other, exit: true);
+          return view();
         case "type":
           // Text typed into the input field that shows, an open dialog's first.
           var field = live().Select(go => go.GetComponent<InputField>()).Where(f => f != null && f.isActiveAndEnabled)
@@ -98,7 +107,7 @@ namespace Host {
         case "console":
           return console(arg);
         default:
-          return "commands: screen, click <name>, hold <name> [<seconds>], tilt <x>, key <KeyCode>, wait <seconds>, trigger <object>, type <text>, console [<group> <command>], quit";
+          return "commands: screen, click <name>, hold <name> [<seconds>], tilt <x>, key <KeyCode>, wait <seconds>, trigger <object>, collide <object>, type <text>, console [<group> <command>], quit";
       }
       EngineHost.stepSeconds(settleSeconds);
       return view();

@@ -9,9 +9,11 @@ using Assets.Code.Screens.Coins;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.Screens.ScreenElements;
+using Assets.Code.Sounds;
 using Assets.Code.Utils;
 using com.beltelor.LORVARELLib.Utilities;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using static Host.Placeholders;
 
@@ -64,6 +66,9 @@ namespace Host {
       toggle<AccelerometerToggle>(main.screens.settings, "touch", "[x] Touch", "[ ] Touch");
       // The redeem-code line holds its button and field, so both hide with it (iOS).
       under(main.screens.settings, "redeemCodeLine", "redeemCode", "redeemField");
+      // The camera that follows the car is the main one; the engine sound has a blank clip.
+      main.screens.play.camera.gameObject.tag = "MainCamera";
+      ((AudioSource) fieldValue(main.screens.play, "carDriveAudio")).clip = new AudioClip { name = "engine", length = 1 };
       // Paying with coins is FKRs' only (its purchases part shows the world's coin button).
       if (flavor != GameFlavor.FKRs)
         foreach (var coins in new[] { main.screens.worldUnlock.buyWithCoins, main.screens.carUnlock.buyWithCoins }) coins.gameObject.SetActive(false);
@@ -150,6 +155,18 @@ namespace Host {
         flavor == GameFlavor.Pony ? (BaseCar) carGo.AddComponent(game("Assets.Code.PonyCar")) : (BaseCar) carGo.AddComponent<Car>();
       world.carPhysics.body = carGo.AddComponent<Rigidbody2D>();
       fill(world.carPhysics, carGo, 1);
+      // Two wheels on hinges to the body, each carrying the mud particles for the ground's layer.
+      world.carPhysics.wheels = new[] { "back wheel", "front wheel" }.Select(name => {
+        var wheel = child<Rigidbody2D>(world.carPhysics, name);
+        wheel.gameObject.layer = SRLayers.Wheel;
+        var hinge = wheel.gameObject.AddComponent<HingeJoint2D>();
+        hinge.connectedBody = world.carPhysics.body;
+        var mud = (Component) child(wheel.gameObject, "mud").AddComponent(game(flavor == GameFlavor.Advanced ? "Assets.Code.WheelParticlesAdvanced" : "Assets.Code.WheelParticles"));
+        set(mud, "wheelJoint", hinge);
+        set(mud, "layerMask", new LayerMask { value = SRLayers.Terrain.mask });
+        fill(mud, mud.gameObject, 0);
+        return wheel;
+      }).ToArray();
       world.playUIPrefab = prefabWith<PlayUI>(flavor == GameFlavor.Advanced ? typeof(AdvancedPlayUI) : typeof(StandardPlayUI), "Play UI");
       world.finishScreenPrefab = prefabWith<LevelFinishedScreenBase>(
         flavor == GameFlavor.Advanced ? typeof(LevelFinishedScreenAdvanced) :
@@ -168,7 +185,12 @@ namespace Host {
       if (world.playUIPrefab is AdvancedPlayUI ui) under(ui, "pausePanel", "pausePanelResume", "pausePanelRestart", "pausePanelHome");
       if (fieldValue(world.levelSelectScreenPrefab, "levelSelectPanel") is LevelSelectPanelGrid grid)
         child<Text>(((LevelButton) fieldValue(grid, "button")).lockImage, "lock").text = "locked";
-      if (world.levelSelectScreenPrefab is LevelSelectScreenAdvanced advanced) fuel(advanced);
+      if (world.levelSelectScreenPrefab is LevelSelectScreenAdvanced advanced) {
+        fuel(advanced);
+        // The level info panel's check marks, beside the achievements that are done.
+        var info = advanced.levelInfoPanel;
+        foreach (var a in new[] { info.achievement1, info.achievement2, info.achievement3, info.achievement4 }) a.checkActive.AddComponent<Text>().text = "✓";
+      }
       return world;
     }
 
@@ -249,10 +271,44 @@ namespace Host {
       add<UnityEventOnTrigger>(shake.gameObject).onTrigger.AddListener(shake.shake);
       var crash = child<CarFunctions>(level, "crash");
       add<UnityEventOnTrigger>(crash.gameObject).onTrigger.AddListener(crash.gameOver);
+      // A tunnel: the camera shakes inside it, and its door closes behind the car.
+      var tunnel = add<UnityEventOnTriggerEnterExit>(child(level.gameObject, "tunnel"));
+      ((UnityEvent) fieldValue(tunnel, "onEnter")).AddListener(shake.shake);
+      var door = child(level.gameObject, "tunnel door");
+      ((UnityEvent) fieldValue(tunnel, "onExit")).AddListener(() => door.SetActive(true));
+      // Solid ground, whose sprite the world's hit sound is for, and a bump that throws the car up.
+      var ground = child<SpriteRenderer>(level, "ground");
+      ground.sprite = new Sprite { name = "ground" };
+      ground.gameObject.layer = SRLayers.Terrain;
+      child(level.gameObject, "bump").AddComponent(game("Assets.Code.Utils.ForceOnCollision"));
+      // Endless hills with coins along them, a bridge of planks from the ground to them and a moving platform.
+      var hills = child<HillGeneratorSinus>(level, "hills");
+      hills.scale = new Vector2(10, 2);
+      hills.vars = new[] { new HillGeneratorSinus.SinusData { sinScale = 1, sinMult = 1, perlinMult = 1, totalMult = 1, enabled = true } };
+      var terrain = hills.gameObject.AddComponent<HillTerrain>();
+      terrain.generator = hills;
+      terrain.size = 10;
+      terrain.spacing = 2;
+      fill(terrain, hills.gameObject, 0);
+      var coins = hills.gameObject.AddComponent<HillCoins>();
+      coins.generator = hills;
+      coins.coinPrefab = EngineHost.prefab(new GameObject("hill coin"));
+      coins.coinPrefab.tag = "coin";
+      coins.coinPrefab.AddComponent<Collider2D>();
+      var bridge = child(level.gameObject, "bridge").AddComponent<BridgeGenerator>();
+      bridge.segments = 3;
+      bridge.body = child<Rigidbody2D>(bridge, "plank");
+      bridge.startPoint = ground.transform;
+      bridge.endPoint = hills.transform;
+      child(level.gameObject, "platform").AddComponent<Body2DMove>();
       foreach (var c in level.GetComponentsInChildren<Transform>().Skip(1)) c.gameObject.AddComponent<Collider2D>();
+      door.SetActive(false);
       fill(level, level.gameObject, 0);
       level.worldBindingLp.customCoinSound.clips = new[] { new AudioClip { name = "coin", length = 2 } };
       level.worldBindingLp.finishSound.clips = new[] { new AudioClip { name = "finish", length = 2 } };
+      var hit = ScriptableObject.CreateInstance<SoundInfo>();
+      hit.clips = new[] { new AudioClip { name = "hit", length = 2 } };
+      level.worldBindingLp.hitSoundData = new[] { new WorldBindingLevelPart.HitSound { sprite = ground.sprite, sound = hit } };
     }
   }
 }

@@ -60,6 +60,7 @@ namespace Game.Tests {
       var play = toLevel(p, flavor, 1);
       Assert.Contains("screen: play", play);
       Assert.Contains("car: x=5.0 y=2.0", play);
+      Assert.Contains("bridge, plank, plank(Clone), plank(Clone)", play);
       p.run("hold goButton 1");
       var won = finish(p);
       Assert.Contains("screen: levelFinished", won);
@@ -128,9 +129,13 @@ namespace Game.Tests {
     public void goAndBackDriveTheCarAndTiltWaitsForItsSetting() {
       using var p = new Play();
       p.start();
-      toLevel(p, "FKRs", 1);
+      Assert.Contains("sounds: engine", toLevel(p, "FKRs", 1));
       var going = car(p.run("hold goButton 1"));
       Assert.True(going[0] > 10 && going[3] > 3, p.screen);
+      // The hills go on ahead of the main camera, and the platform moves.
+      Assert.Contains(UnityEngine.Object.FindObjectsOfType<Ferr2D_Path>(), path => path.pathVerts[0].x > 10);
+      Assert.True(UnityEngine.GameObject.Find("Level/platform").transform.position.x > 1);
+      Assert.Contains("sounds: hit", p.run("collide ground"));
       var braked = car(p.run("hold backButton 0.5"));
       Assert.True(braked[3] < going[3], p.screen);
       Assert.Equal(0, car(p.run("tilt 1"))[2]);
@@ -165,6 +170,10 @@ namespace Game.Tests {
       using var p = new Play();
       p.start();
       toLevel(p, "FKRs", 1);
+      // The tunnel shakes the camera as the car enters it and closes its door as the car leaves.
+      Assert.Matches("camera: shaking(.|\n)*tunnel door", p.run("trigger tunnel"));
+      Assert.Equal(10, car(p.run("collide bump"))[3]);
+      Assert.Contains("sounds: coin", p.run("trigger hill coin(Clone)"));
       Assert.Equal(10, car(p.run("trigger velocity"))[3]);
       p.run("trigger boost off");
       Assert.Equal(10, car(p.run("trigger boost"))[3]);
@@ -228,13 +237,15 @@ namespace Game.Tests {
       var faster = finish(p);
       Assert.Contains("0:02.0 | BEST 0:02.0 | New record!", faster);
       Assert.Contains("done before", faster);
-      p.run("click restartOnWin", "hold goButton 2");
+      p.run("click restartOnWin", "hold goButton 2", "collide ground");
+      Assert.False(((Assets.Code.Advanced.AdvancedCar) PlayScreen.carInstance.get).perfectRun.value);
       var slower = finish(p);
       Assert.Contains("BEST 0:02.0 | Level 1", slower);
       p.run("click restartOnWin", "hold goButton 1");
       var lost = p.run("trigger kill zone");
       Assert.Contains("BEST 0:02.0", lost);
       Assert.DoesNotContain("New record!", lost);
+      Assert.Contains("Level Completed | ✓ | Finish in 30 seconds | ✓ | Collect 1 star | ✓ | Perfect Run | ✓", p.run("click homeOnLose", "click Level 1"));
     }
   }
 }

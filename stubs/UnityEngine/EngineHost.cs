@@ -58,11 +58,12 @@ namespace UnityEngine {
     public static void queuePointerDown(GameObject go) => pointerQueue.Add((go, "down"));
     public static void queuePointerUp(GameObject go) => pointerQueue.Add((go, "up"));
 
-    /// Calls OnTriggerEnter2D on both objects' components, each with the other's collider.
-    public static void trigger(GameObject a, GameObject b) {
+    /// Calls OnTriggerEnter2D (OnTriggerExit2D when they part) on both objects' components, each with the other's collider.
+    public static void trigger(GameObject a, GameObject b, bool exit = false) {
       Collider2D ca = collider(a), cb = collider(b);
-      sendAll(a, "OnTriggerEnter2D", cb);
-      sendAll(b, "OnTriggerEnter2D", ca);
+      var message = exit ? "OnTriggerExit2D" : "OnTriggerEnter2D";
+      sendAll(a, message, cb);
+      sendAll(b, message, ca);
     }
     static Collider2D collider(GameObject go) => go.GetComponent<Collider2D>() ?? go.AddComponent<Collider2D>();
 
