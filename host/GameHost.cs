@@ -33,14 +33,15 @@ namespace Host {
     public string start() {
       EngineHost.reset();
       DConsole.instance.reset();
+      consoleOpen = false;
       FKRsGeneratedBuildInfo.flavor = flavor;
       EngineHost.isEditor = editor;
       Scenes.register(flavor);
       SceneManager.LoadScene(SRScenes.Loader.name);
       var log = new StringBuilder();
       var shown = "";
-      EngineHost.step();
-      for (var t = 0f; t < maxLoadSeconds && SceneManager.GetSceneByName(SRScenes.Loader.name).isLoaded; t += EngineHost.frameTime) {
+      // From the first frame, which loads the Loader scene.
+      for (var t = 0f; t < maxLoadSeconds && (t == 0 || SceneManager.GetSceneByName(SRScenes.Loader.name).isLoaded); t += EngineHost.frameTime) {
         EngineHost.step();
         var loader = UnityEngine.Object.FindObjectOfType<Slider>();
         var status = UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(x => x.name == "status");
@@ -104,9 +105,13 @@ namespace Host {
       return view();
     }
 
+    /// The debug console stays open from the first `console` command, keeping what its commands made.
+    bool consoleOpen;
+
     string console(string arg) {
       var dc = DConsole.instance;
-      dc.show();
+      if (!consoleOpen) dc.show();
+      consoleOpen = true;
       if (arg.Length == 0)
         return string.Join("\n", dc.groups.Select(g => $"{g}: {string.Join(" | ", dc.commandsOf(g))}"));
       var group = dc.groups.FirstOrDefault(g => arg.StartsWith(g + " "));
@@ -133,15 +138,17 @@ namespace Host {
     static string label(GameObject go) =>
       string.Join(" ", go.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => !string.IsNullOrWhiteSpace(t)));
 
-    /// What can be clicked under that name, or under that label; what an open dialog holds comes first.
+    /// What can be clicked under that name, or under that label. An open dialog (the game's modal ones have
+    /// buttons; its floating windows none) covers what is beneath it: then only the topmost one, the last
+    /// opened and drawn last, takes clicks.
     public static GameObject find(string name) {
       var all = live().Where(clickable).ToList();
-      var dialog = all.Where(go => go.GetComponentInParent<DialogBinding>() != null).ToList();
-      foreach (var set in new[] { dialog, all })
-        foreach (var match in new Func<GameObject, bool>[] { go => go.name == name, go => label(go) == name }) {
-          var found = set.FirstOrDefault(match);
-          if (found != null) return found;
-        }
+      var top = all.Select(owner).OfType<DialogBinding>().LastOrDefault();
+      var set = top == null ? all : all.Where(go => owner(go) == top).ToList();
+      foreach (var match in new Func<GameObject, bool>[] { go => go.name == name, go => label(go) == name }) {
+        var found = set.FirstOrDefault(match);
+        if (found != null) return found;
+      }
       return null;
     }
 

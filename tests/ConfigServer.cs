@@ -41,6 +41,14 @@ namespace Game.Tests {
       return url;
     }
 
+    /// Sets GAME_CONFIG_URL to a loopback port that accepts and never answers; the connections stay open until disposed.
+    public static TcpListener silent() {
+      var listener = new TcpListener(IPAddress.Loopback, 0);
+      listener.Start();
+      Environment.SetEnvironmentVariable("GAME_CONFIG_URL", $"http://127.0.0.1:{((IPEndPoint) listener.LocalEndpoint).Port}/");
+      return listener;
+    }
+
     /// Before any test: no config server but a test's own, whatever this machine serves at the default URL.
     [System.Runtime.CompilerServices.ModuleInitializer]
     internal static void noServerByDefault() => pointAtFreePort();

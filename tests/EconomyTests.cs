@@ -165,7 +165,7 @@ namespace Game.Tests {
       Assert.Contains("Not enough coins.", p.run("click start", "click Desert", "click _buyWithCoins"));
       var shop = p.run("click Yes");
       Assert.Contains("screen: buyCoinsScreen", shop);
-      Assert.Contains("100 | €0.99 | 500 | + 100 free! | €0.99", shop);
+      Assert.Contains("100 | €0.99 | 500 | + 100 free! | €3.99", shop);
       BillingService.approvePurchases();
       p.run("click coins1");
       gate(p);

@@ -201,6 +201,7 @@ namespace Game.Tests {
       Assert.Contains("Game: Show RateUs | Short info dialog | Chained dialog", list);
       Assert.Contains("AdMob: Show config", list);
       Assert.Contains("Works fine!", run(p, "console Game Short info dialog"));
+      Assert.Contains("console: True", run(p, "console AdMob Create Interstitial", "console AdMob Load Interstitial", "console AdMob Has Interstitial?"));
     }
 
     [Fact]

@@ -1,11 +1,15 @@
-// Stand-in for the app store's billing service: billing is supported and every product has a price, but every purchase ends unpaid.
+// Stand-in for the app store's billing service: billing is supported and the products of its catalogue have prices, but every purchase ends unpaid.
 // Only a test may call BillingService.approvePurchases(), which makes the purchases after it end paid; nothing in the game or the host calls it.
 using System;
 using System.Collections.Generic;
 
 namespace Store {
   public static class BillingService {
-    const string PRICE = "€0.99";
+    /// <summary>The products on sale and their prices, by the SKU without its app's prefix ("fkrs."), the same in each flavor's app.</summary>
+    static readonly Dictionary<string, string> catalogue = new Dictionary<string, string> {
+      ["noads"] = "€1.99", ["all"] = "€4.99", ["world.desert"] = "€1.99", ["car.Forest Truck"] = "€0.99", ["car.Desert Truck"] = "€1.49",
+      ["fuel"] = "€0.49", ["coins0"] = "€0.99", ["coins1"] = "€3.99"
+    };
 
     static bool approve;
     static readonly HashSet<string> owned = new HashSet<string>();
@@ -22,7 +26,8 @@ namespace Store {
     /// <summary>Connects the app, named by its store key; billing is always supported.</summary>
     public static bool connect(string publicKey) => true;
 
-    public static string price(string sku) => PRICE;
+    /// <summary>The product's price; null for a product that the store does not sell, which has no details.</summary>
+    public static string price(string sku) => catalogue.GetValueOrDefault(sku.Substring(sku.IndexOf('.') + 1));
 
     /// <summary>Answers whether the purchase was paid.</summary>
     public static bool purchase(string sku) {

@@ -20,7 +20,6 @@ namespace UnityEngine {
     internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
     internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
     internal static readonly List<Object> destroyQueue = new List<Object>();
-    internal static readonly List<Task> webRequests = new List<Task>();
     internal static readonly List<WebCall> webCalls = new List<WebCall>();
     /// What Java calls back, delivered on the next frame as the engine does.
     internal static readonly List<Action> javaCallbacks = new List<Action>();
@@ -78,10 +77,10 @@ namespace UnityEngine {
     }
 
     public static void step() {
-      Task.WaitAll(webRequests.ToArray());
-      webRequests.Clear();
-      foreach (var c in webCalls) c.done = true;
-      webCalls.Clear();
+      // A frame waits for the open web calls at most its own time; one still open is done on a later frame.
+      Task.WaitAll(webCalls.Select(c => c.task).ToArray(), TimeSpan.FromSeconds(frameTime));
+      foreach (var c in webCalls) c.done = c.task.IsCompleted;
+      webCalls.RemoveAll(c => c.done);
       var callbacks = javaCallbacks.ToArray();
       javaCallbacks.Clear();
       foreach (var callback in callbacks) callback();
@@ -93,7 +92,7 @@ namespace UnityEngine {
       keysDown.Clear();
       keysDown.UnionWith(keysQueued);
       keysQueued.Clear();
-      processScenes();
+      processScenes(false);
       forLive(b => !b.started, b => {
         b.started = true;
         if (send(b, "Start") is System.Collections.IEnumerator e) b.StartCoroutine(e);
@@ -115,7 +114,7 @@ namespace UnityEngine {
       forLive(b => b.started, b => send(b, "LateUpdate"));
       foreach (var o in destroyQueue.ToArray()) destroyNow(o);
       destroyQueue.Clear();
-      processScenes();
+      processScenes(true);
     }
 
     static void forLive(Func<MonoBehaviour, bool> when, Action<MonoBehaviour> act) {
@@ -216,9 +215,15 @@ namespace UnityEngine {
 
     internal static IEnumerable<SceneData> allScenes() => loaded.Append(ddolScene);
 
-    static void processScenes() {
+    /// Loads the queued scenes in order. An asynchronous load takes frames: at each frame's end its progress
+    /// goes up a quarter, and at the end of the frame after it showed 75% the scene loads.
+    static void processScenes(bool frameEnd) {
       while (sceneOps.Count > 0) {
         var (name, mode, op) = sceneOps[0];
+        if (op != null && !(frameEnd && op.progress >= .75f)) {
+          if (frameEnd) op.progress += .25f;
+          return;
+        }
         sceneOps.RemoveAt(0);
         loadNow(name, mode);
         if (op != null) { op.progress = 1; op.isDone = true; }
@@ -258,7 +263,7 @@ namespace UnityEngine {
       ddolScene = new SceneData("DontDestroyOnLoad", -1);
       activeScene = buildingScene = null;
       building = 0;
-      behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); webRequests.Clear(); webCalls.Clear(); javaCallbacks.Clear();
+      behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); webCalls.Clear(); javaCallbacks.Clear();
       keysQueued.Clear(); keysDown.Clear(); pointerQueue.Clear(); sceneOps.Clear();
       builders.Clear(); buildOrder.Clear(); openedUrls.Clear();
       acceleration = Vector3.zero;

@@ -15,7 +15,8 @@ namespace UnityEngine.SceneManagement {
     public GameObject[] GetRootGameObjects() => data?.roots.ToArray() ?? new GameObject[0];
   }
 
-  /// Loads happen at the end of the current frame (or the start of the next, when called between frames).
+  /// Loads happen at the end of the current frame (or the start of the next, when called between frames);
+  /// an asynchronous one takes a few frames.
   public static class SceneManager {
     public static int sceneCount => EngineHost.loaded.Count;
     public static Scene GetSceneAt(int index) => new Scene(EngineHost.loaded[index]);

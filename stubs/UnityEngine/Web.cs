@@ -1,20 +1,21 @@
-// Stand-in for the Unity engine's WWW and WWWForm: real HTTP, done at the start of the next frame.
+// Stand-in for the Unity engine's WWW and WWWForm: real HTTP, done at the start of the frame after its answer.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Threading.Tasks;
 
 namespace UnityEngine {
-  /// One HTTP call; EngineHost.step waits for it and marks it done at the start of the next frame.
+  /// One HTTP call; EngineHost.step waits for it up to a frame's time and marks it done at the start of a frame once answered.
   internal class WebCall {
     static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
+    internal readonly Task task;
     internal bool done;
     internal string error;
     internal string text = "";
 
     internal WebCall(string url, WWWForm form) {
+      task = run(url, form);
       EngineHost.webCalls.Add(this);
-      EngineHost.webRequests.Add(run(url, form));
     }
 
     async Task run(string url, WWWForm form) {

@@ -28,7 +28,8 @@ namespace com.beltelor.LORVARELGame {
       this.analytics = analytics;
       var supported = !(initData is DoNotInitializeInitData) && BillingService.connect(initData.publicKey);
       if (supported) {
-        foreach (var sku in skus) get(sku).details.value = F.some(new SkuDetails(sku, BillingService.price(sku)));
+        foreach (var sku in skus)
+          if (BillingService.price(sku) is string price) get(sku).details.value = F.some(new SkuDetails(sku, price));
       }
       billingSupported = Future.successful(supported ? F.some<ITLPSupportedIAB>(new SupportedIAB(this)) : F.none<ITLPSupportedIAB>());
     }

@@ -81,6 +81,10 @@ namespace com.beltelor.LORVARELLib.Components.DebugConsole {
       return o.isSome ? "done" : "no object";
     });
 
+    /// <summary>The command shows what <paramref name="run"/> gives on the object, if there is one now.</summary>
+    public void register<O, A>(string name, HasObjFn<O> obj, Fn<O, A> run) =>
+      console.add(group, name, () => obj.get().fold("no object", o => run(o)?.ToString() ?? "null"));
+
     /// <summary>The command flips the value and shows it.</summary>
     public void registerToggle(string name, PrefVal<bool> pref) => register(name, () => pref.value = !pref.value);
   }
