@@ -34,7 +34,7 @@ namespace Game.Tests {
       return Regex.Match(p.screen, pattern).Value;
     }
 
-    static int wallet(string view) => int.Parse(Regex.Match(view, @"texts: (\d+)\s+click: buyCoins").Groups[1].Value);
+    static int wallet(string view) => int.Parse(Regex.Match(view, @"other:\s+texts: (\d+)").Groups[1].Value);
 
     static int fuel(string view) => Regex.Matches(view, @"(?<=[:|] )fuel(?= \||\n|$)").Count;
 
@@ -163,7 +163,7 @@ namespace Game.Tests {
       Assert.Contains("Not enough coins.", p.run("click start", "click Desert", "click _buyWithCoins"));
       var shop = p.run("click Yes");
       Assert.Contains("screen: buyCoinsScreen", shop);
-      Assert.Contains("100 | €0.99 | 500 | + 100 free! | €0.99", shop);
+      Assert.Contains("100 | €0.99 | 500 | + 100 free! | €3.99", shop);
       BillingService.approvePurchases();
       p.run("click coins1");
       gate(p);

@@ -29,7 +29,8 @@ namespace com.beltelor.LORVARELGame {
       this.analytics = analytics;
       var supported = !(initData is DoNotInitializeInitData) && BillingService.connect(initData.publicKey);
       if (supported) {
-        foreach (var sku in skus) get(sku).details.value = F.some(new SkuDetails(sku, BillingService.price(sku)));
+        foreach (var sku in skus)
+          foreach (var price in F.opt(BillingService.price(sku))) get(sku).details.value = F.some(new SkuDetails(sku, price));
       }
       billingSupported = Future.successful(supported ? F.some<ITLPSupportedIAB>(new SupportedIAB(this)) : F.none<ITLPSupportedIAB>());
     }
