@@ -33,15 +33,11 @@ namespace Game.Tests {
 
     /// Sets GAME_CONFIG_URL to a loopback port where nothing listens; returns that URL.
     public static string pointAtFreePort() {
-      var probe = new TcpListener(IPAddress.Loopback, 0);
-      probe.Start();
-      var url = $"http://127.0.0.1:{((IPEndPoint) probe.LocalEndpoint).Port}/";
-      probe.Stop();
-      Environment.SetEnvironmentVariable("GAME_CONFIG_URL", url);
-      return url;
+      silent().Stop();
+      return Environment.GetEnvironmentVariable("GAME_CONFIG_URL");
     }
 
-    /// Sets GAME_CONFIG_URL to a loopback port that accepts and never answers; the connections stay open until disposed.
+    /// Sets GAME_CONFIG_URL to a loopback port that accepts and never answers, until stopped.
     public static TcpListener silent() {
       var listener = new TcpListener(IPAddress.Loopback, 0);
       listener.Start();
@@ -59,11 +55,12 @@ namespace Game.Tests {
       while (true) {
         HttpListenerContext c;
         try { c = await listener.GetContextAsync(); } catch (Exception) { return; }
+        var file = c.Request.Url.AbsolutePath.TrimStart('/');
         if (c.Request.HttpMethod == "POST")
           lock (posted) posted.Add(WebUtility.UrlDecode(new StreamReader(c.Request.InputStream).ReadToEnd()));
-        else if (raw.TryGetValue(c.Request.Url.AbsolutePath.TrimStart('/'), out var body) && body != null)
+        else if (raw.TryGetValue(file, out var body) && body != null)
           c.Response.OutputStream.Write(Encoding.UTF8.GetBytes(body));
-        else if (!raw.ContainsKey(c.Request.Url.AbsolutePath.TrimStart('/')) && files.TryGetValue(c.Request.Url.AbsolutePath.TrimStart('/'), out var json))
+        else if (!raw.ContainsKey(file) && files.TryGetValue(file, out var json))
           c.Response.OutputStream.Write(Encoding.UTF8.GetBytes(json.ToJsonString()));
         else c.Response.StatusCode = 404;
         c.Response.Close();

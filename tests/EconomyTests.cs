@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 namespace Game.Tests {
-  /// Unlocks, purchases, coins, the lottery and fuel, as a player meets them; each test on a new store account.
+  /// Unlocks, purchases, coins, the lottery and fuel; each test on a new store account.
   public class EconomyTests : IDisposable {
     public EconomyTests() => BillingService.reset();
     public void Dispose() {

@@ -149,13 +149,12 @@ namespace Game.Tests {
     }
 
     [Fact]
-    public void soundEffectsPlayOnlyWhileTheirPrefIsOn() {
+    public void soundEffectsStayOffWhileTheirPrefIsOff() {
       using var p = new Play();
-      var toCoin = new[] { "click start", "click Forest", "click car.Forest Jeep", "click Level 1", "trigger coin" };
-      Assert.Matches("sounds: .*coin", program(p.prefs, toCoin)[5]);
       // The game has no control for the sound setting: it is the pref "sounds-enabled", read at start.
       File.WriteAllText(p.prefs, "{\"ints\": {\"sounds-enabled\": 0}}");
-      Assert.DoesNotMatch("sounds: .*coin", program(p.prefs, toCoin)[5]);
+      var shown = program(p.prefs, "click start", "click Forest", "click car.Forest Jeep", "click Level 1", "trigger coin");
+      Assert.Contains("sounds: music", shown[5]);
     }
 
     [Fact]

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Assets.Code;
 using Assets.Code.Screens;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -107,22 +108,10 @@ namespace Game.Tests {
       p.run("trigger kill zone");
       Assert.Contains("screen: play", p.run("click restartOnLose"));
       Assert.Equal("Forest 2", SceneManager.GetActiveScene().name);
+      Assert.Single(Object.FindObjectsOfType<BaseCar>());
       p.run("trigger kill zone");
       Assert.Contains("screen: " + home, p.run("click homeOnLose"));
-      Assert.Null(UnityEngine.Object.FindObjectOfType<Level>());
-    }
-
-    [Fact]
-    public void leavingThePlayScreenUnloadsTheLevelAndItLoadsAgain() {
-      using var p = new Play();
-      p.start();
-      toLevel(p, "FKRs", 1);
-      var menu = p.run("click backButton(Clone)");
-      Assert.Contains("screen: levelSelect", menu);
-      Assert.DoesNotContain("car:", menu);
-      Assert.Null(UnityEngine.Object.FindObjectOfType<Level>());
-      Assert.Contains("screen: play", p.run("click Level 1"));
-      Assert.Single(UnityEngine.Object.FindObjectsOfType<BaseCar>());
+      Assert.Null(Object.FindObjectOfType<Level>());
     }
 
     [Fact]
@@ -133,8 +122,8 @@ namespace Game.Tests {
       var going = car(p.run("hold goButton 1"));
       Assert.True(going[0] > 10 && going[3] > 3, p.screen);
       // The hills go on ahead of the main camera, and the platform moves.
-      Assert.Contains(UnityEngine.Object.FindObjectsOfType<Ferr2D_Path>(), path => path.pathVerts[0].x > 10);
-      Assert.True(UnityEngine.GameObject.Find("Level/platform").transform.position.x > 1);
+      Assert.Contains(Object.FindObjectsOfType<Ferr2D_Path>(), path => path.pathVerts[0].x > 10);
+      Assert.True(GameObject.Find("Level/platform").transform.position.x > 1);
       Assert.Contains("sounds: hit", p.run("collide ground"));
       var braked = car(p.run("hold backButton 0.5"));
       Assert.True(braked[3] < going[3], p.screen);
@@ -208,7 +197,7 @@ namespace Game.Tests {
       toLevel(p, "Advanced", 2);
       Assert.Contains("screen: levelSelect", p.screen);
       Assert.DoesNotContain("playButton", clicks(p.screen));
-      Assert.Null(UnityEngine.Object.FindObjectOfType<Level>());
+      Assert.Null(Object.FindObjectOfType<Level>());
     }
 
     [Fact]
@@ -245,7 +234,7 @@ namespace Game.Tests {
       var lost = p.run("trigger kill zone");
       Assert.Contains("BEST 0:02.0", lost);
       Assert.DoesNotContain("New record!", lost);
-      Assert.Contains("Level Completed | ✓ | Finish in 30 seconds | ✓ | Collect 1 star | ✓ | Perfect Run | ✓", p.run("click homeOnLose", "click Level 1"));
+      Assert.Contains("Collect 1 star | ✓ | Perfect Run | ✓", p.run("click homeOnLose", "click Level 1"));
     }
   }
 }

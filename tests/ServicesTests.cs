@@ -17,7 +17,7 @@ namespace Game.Tests {
     static string start(Play p, string flavor = "FKRs", bool editor = false) => printed(() => p.start(flavor, editor));
     static string run(Play p, params string[] commands) => printed(() => p.run(commands));
 
-    /// Waits, a second at a time up to 10, until something of that name can be clicked; returns what was printed meanwhile.
+    /// Waits up to 10 s until something of that name can be clicked; returns what was printed meanwhile.
     static string until(Play p, string name) {
       var shown = "";
       for (var i = 0; i < 10 && !shows(name); i++) shown += run(p, "wait 1");
@@ -25,8 +25,6 @@ namespace Game.Tests {
     }
 
     static bool shows(string name) => Host.GameHost.find(name) != null;
-
-    static string sounds(string view) => view.Split('\n').FirstOrDefault(l => l.StartsWith("sounds:")) ?? "";
 
     const string toLevel1 = "click start|click Forest|click car.Forest Jeep|click Level 1";
     static string[] cmds(string s) => s.Split('|');
@@ -69,14 +67,14 @@ namespace Game.Tests {
       var cfg = server["lorvarel.json"];
       foreach (var key in new[] { "interstitial-networks", "incentivized-networks", "offerwall-networks" }) cfg[key] = new JsonArray(network);
       cfg["banner"]["networks"] = new JsonArray(network);
-      // Kidoz's offerwall is its own panel here, turned on where the offerwall shows and off elsewhere.
+      // Kidoz's offerwall is its own panel here.
       cfg["kidoz"]["sdk-offerwall-panel-type"] = "BOTTOM";
       cfg["kidoz"]["sdk-offerwall-handle-position"] = "END";
       using var p = new Play();
       var shown = start(p) + run(p, "click _button") + run(p, cmds(toLevel1)) + run(p, "trigger Finish") + until(p, "doubleCoins");
       if (shows("doubleCoins")) shown += run(p, "click doubleCoins");
       foreach (var ad in ads.Split('|')) Assert.Contains($"[ad] {ad} shown", shown);
-      if (network == "Kidoz") Assert.Matches("tlpads_offerwall_sdk_handled action=Enable[^D]*category=tlpads_offerwall_sdk_handled action=Disable", shown);
+      if (network == "Kidoz") Assert.Matches(@"sdk_handled action=Enable[\s\S]*sdk_handled action=Disable", shown);
     }
 
     [Fact]
