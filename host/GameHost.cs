@@ -147,12 +147,14 @@ namespace Host {
     static string label(GameObject go) =>
       string.Join(" ", go.GetComponentsInChildren<Text>().Select(t => t.text).Where(t => !string.IsNullOrWhiteSpace(t)));
 
-    /// What can be clicked under that name, or under that label. An open dialog (the game's modal ones have
-    /// buttons; its floating windows none) covers what is beneath it: then only the topmost one, the last
-    /// opened and drawn last, takes clicks.
+    /// The topmost open dialog with something to click (the game's modal ones have buttons; its floating
+    /// windows none), the last opened and drawn last: it covers what is beneath it.
+    static DialogBinding topDialog(IEnumerable<GameObject> clickables) => clickables.Select(owner).OfType<DialogBinding>().LastOrDefault();
+
+    /// What can be clicked under that name, or under that label; with a dialog open, only in the topmost one.
     public static GameObject find(string name) {
       var all = live().Where(clickable).ToList();
-      var top = all.Select(owner).OfType<DialogBinding>().LastOrDefault();
+      var top = topDialog(all);
       var set = top == null ? all : all.Where(go => owner(go) == top).ToList();
       foreach (var match in new Func<GameObject, bool>[] { go => go.name == name, go => label(go) == name }) {
         var found = set.FirstOrDefault(match);
@@ -165,8 +167,8 @@ namespace Host {
     public static string view() {
       var sb = new StringBuilder();
       var groups = live().GroupBy(go => owner(go)).ToList();
-      // What an open dialog covers can't be clicked (see find).
-      var top = live().Where(clickable).Select(owner).OfType<DialogBinding>().LastOrDefault();
+      // What an open dialog covers can't be clicked.
+      var top = topDialog(live().Where(clickable));
       foreach (var g in groups.OrderBy(g => g.Key == null ? 2 : g.Key is DialogBinding ? 1 : 0)) {
         // What was typed shows as the input field's text.
         var texts = g.SelectMany(go => go.GetComponents<Text>()).Where(t => t.isActiveAndEnabled).Select(t => t.text)
