@@ -1,8 +1,10 @@
 using System;
 using System.Linq;
+using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using System.Threading;
 using com.beltelor.LORVARELLib.Data;
+using Host;
 using Store;
 using UnityEngine;
 using Xunit;
@@ -164,11 +166,13 @@ namespace Game.Tests {
       var shop = p.run("click Yes");
       Assert.Contains("screen: buyCoinsScreen", shop);
       Assert.Contains("100 | €0.99 | 500 | + 100 free! | €3.99", shop);
+      // Once left without buying, then back again.
+      p.run("click closeButton", "click _buyWithCoins", "click Yes");
       BillingService.approvePurchases();
       p.run("click coins1");
       gate(p);
       var resumed = p.run("wait 5");
-      Assert.Contains("Are you sure you want to spend 1000 coins", resumed);
+      Assert.Single(Regex.Matches(resumed, "Are you sure you want to spend 1000 coins"));
       Assert.Equal(1100, wallet(resumed));
       Assert.Equal(100, wallet(p.run("click Yes")));
     }
@@ -193,6 +197,19 @@ namespace Game.Tests {
     }
 
     [Fact]
+    public void aLaterLotteryShowsABoxForEachLockedCarAgain() {
+      using var p = new Play();
+      saved(p, 800, "Forest Truck");
+      PrefVal.player.boolean("world|Desert|unlocked", false).value = true;
+      p.start();
+      var one = p.run("click start", "click Forest", "click car.Forest Buggy", "click _buyWithCoins", "click buyBoxButton");
+      Assert.Single(Regex.Matches(one, @"box\(Clone\)"));
+      p.run("click box(Clone)", "wait 3", "click greatButton", "wait 2", "key Escape", "key Escape", "click Desert");
+      var two = p.run("click car.Desert Truck", "click _buyWithCoins", "click buyBoxButton");
+      Assert.Equal(2, Regex.Matches(two, @"box\(Clone\)").Count);
+    }
+
+    [Fact]
     public void tooFewCoinsForTheBoxOrALotteryCarAskToBuyMoreAndNeverGoBelowZero() {
       using var p = new Play();
       saved(p, 250);
@@ -211,14 +228,20 @@ namespace Game.Tests {
 
     [Fact]
     public void theFirstWinsRewardBoxHoldsACarThatItUnlocks() {
+      using var server = new ConfigServer();
+      server["fkrs-3.json"]["game"]["level-finish"]["guaranteed-car-winning-after"] = new JsonArray(1, 2);
       using var p = new Play();
       p.start();
       p.run("click start", "click Forest", "click car.Forest Jeep", "click Level 1", "hold goButton 2", "trigger Finish");
       var car = until(p, @"car\.Forest (Truck|Buggy)");
       Assert.NotEmpty(car);
+      var size = GameHost.find(car).transform.localScale;
       until(p, "homeOnWin");
       p.run("click homeOnWin");
       Assert.Contains("screen: levelSelect", p.run("click " + car));
+      // The second win's car shows at the same size.
+      p.run("click Level 1", "hold goButton 2", "trigger Finish");
+      Assert.Equal(size, GameHost.find(until(p, @"car\.Forest (Truck|Buggy)")).transform.localScale);
     }
 
     [Fact]

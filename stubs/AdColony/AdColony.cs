@@ -37,12 +37,15 @@ public static class AdColony {
     finished();
   }
 
-  /// <summary>The reward comes before the video's end; the zone loads its next video at once.</summary>
-  public static void ShowV4VC(bool popup, string zoneId) {
+  /// <summary>False, and no event, when the zone has no video. The reward comes before the video's
+  /// end; the zone loads its next video at once.</summary>
+  public static bool ShowV4VC(bool popup, string zoneId) {
+    if (!IsV4VCAvailable(zoneId)) return false;
     Console.WriteLine("[ad] AdColony rewarded video shown");
     OnVideoStarted?.Invoke();
     OnV4VCResult?.Invoke(true, "reward", 1);
     finished();
+    return true;
   }
 
   static void finished() {

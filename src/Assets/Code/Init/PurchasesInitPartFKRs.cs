@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using com.beltelor.LORVARELGame;
 using com.beltelor.LORVARELGame.AdNetworks;
@@ -84,6 +85,7 @@ namespace Assets.Code.Init {
       screen.buyWithCoins.gameObject.SetActive(true);
       var price = gameConfig.coins.worldCoinPrice;
       screen.coinPrice.text = price.ToString();
+      ISubscription resumeWorldPurchase = null;
       screen.buyWithCoins.onClick.subscribe(_ => {
         var world = selectedWorld.value;
         // Enough coins goes straight to the confirmation dialog; coins are only deducted when the
@@ -95,10 +97,11 @@ namespace Assets.Code.Init {
           analytics.report(new AE_NotEnoughCoins("buying_world", selectedWorld.value.name));
           BuyBoxScreen.notEnoughCoinsDialog(dialogFactory).onComplete(result => {
             if (result) {
-              // Listens for one event only, so each "not enough coins" flow resumes at most one
-              // world purchase; coins are checked again because the bought pack may still be too
-              // small.
-              onCoinsPurchased.subscribeForOneEvent(intent => {
+              // Listens for one event only, and drops the listener of an earlier flow left without
+              // buying, so a coin purchase resumes at most one world purchase; coins are checked
+              // again because the bought pack may still be too small.
+              resumeWorldPurchase?.unsubscribe();
+              resumeWorldPurchase = onCoinsPurchased.subscribeForOneEvent(intent => {
                 foreach (var worldIntent in F.opt(intent as BuyWorldIntent)) {
                   if (gameCoins.coins >= price) buyWorld(worldIntent.world, price);
                 }
@@ -167,8 +170,10 @@ namespace Assets.Code.Init {
         var currentButton = buyCoinsScreen.buttons[i];
         var purchase = iab.getPurchase(iapCoins[i].skuForCurrentPlatform);
         // Shows a fallback price from euro cents until store details arrive, e.g. 199 cents
-        // becomes 1.99 formatted in the current culture's currency.
-        currentButton.price.text = (currentIap.priceEuroCents / 100.0).ToString("C");
+        // becomes 1.99 euros, in the current culture's currency format.
+        var euros = (NumberFormatInfo) CultureInfo.CurrentCulture.NumberFormat.Clone();
+        euros.CurrencySymbol = "€";
+        currentButton.price.text = (currentIap.priceEuroCents / 100.0).ToString("C", euros);
         purchase.details.subscribe(skuOpt => {
           // Store details replace the fallback; if they are empty the label is cleared.
           currentButton.price.text = skuOpt.fold("", sku => sku.price);

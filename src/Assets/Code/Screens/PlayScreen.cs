@@ -218,6 +218,7 @@ namespace Assets.Code.Screens {
         }
 
         void Update() {
+            if (!initialized) return;
             if (TestingShortcuts.enabled) {
                 if (Input.GetKeyDown(KeyCode.R)) eventStream.push(ScreenEventRestartClicked.instance);
                 if (Input.GetKeyDown(KeyCode.A)) toggledGoButton = !toggledGoButton;
@@ -299,6 +300,16 @@ namespace Assets.Code.Screens {
             moveCamera = true;
 
             levelGO = GameObject.Find("Level");
+            var startPos = GameObject.Find("Level/Start Position");
+            // Bails out before initialized is set, so FixedUpdate and instance stay inert for a
+            // broken level.
+            if (levelGO == null || startPos == null) {
+                var scene = SceneManager.GetActiveScene();
+                Log.error($"Can't initialize level. [scene name={scene.name}]" +
+                          $"[levelGO={levelGO}][startPos={startPos}]");
+                return this;
+            }
+
             level = levelGO.GetComponent<Level>();
             worldLp = F.opt(level.worldBindingLp).getOrElse(() => {
                 Log.error("Level.worldBindingLp is empty on " + label);
@@ -308,16 +319,6 @@ namespace Assets.Code.Screens {
             // Levels that don't use a finish delay still wait 0.5 seconds before reporting the
             // win.
             finishDelaySeconds = level.useFinishDelay ? level.finishDelaySeconds : 0.5f;
-
-            var startPos = GameObject.Find("Level/Start Position");
-            // Bails out before initialized is set, so FixedUpdate and instance stay inert for a
-            // broken level. levelGO was already dereferenced above.
-            if (levelGO == null || startPos == null) {
-                var scene = SceneManager.GetActiveScene();
-                Log.error($"Can't initialize level. [scene name={scene.name}]" +
-                          $"[levelGO={levelGO}][startPos={startPos}]");
-                return this;
-            }
 
             prevGoForward = false;
             clickedGoTimes = 0;
@@ -631,11 +632,11 @@ namespace Assets.Code.Screens {
                 // Soft hits below 8 play only when no copy of this sound is active; harder hits
                 // may stack up to 4. A custom-delay sound swaps the 4 for its own
                 // maxSimultaneousSounds.
-                bool playSound = (relativeVelocityMag < 8f && currentCollisionSoundCount < 1)
-                                 || currentCollisionSoundCount < 4;
+                bool playSound = relativeVelocityMag < 8f ? currentCollisionSoundCount < 1
+                                 : currentCollisionSoundCount < 4;
                 if (sound.customDelay) {
-                    playSound = (relativeVelocityMag < 8f && currentCollisionSoundCount < 1)
-                                || currentCollisionSoundCount < sound.maxSimultaneousSounds;
+                    playSound = relativeVelocityMag < 8f ? currentCollisionSoundCount < 1
+                                : currentCollisionSoundCount < sound.maxSimultaneousSounds;
                 }
                 if (playSound) {
                     ++currentCollisionSoundCount;

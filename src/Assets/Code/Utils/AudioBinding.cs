@@ -72,7 +72,7 @@ namespace Assets.Code.Utils
         [UsedImplicitly]
         void FixedUpdate()
         { 
-            // Fade level is the smaller of the fade-in and fade-out ramps, then scaled by
+            // Fade level is the smaller of the fade-in and fade-out ramps, curved, then scaled by
             // maxVolume.
             if (fadeOutDuration != 0 || fadeInDuration != 0)
             {
@@ -86,10 +86,10 @@ namespace Assets.Code.Utils
                 {
                     volume = Mathf.Min(volume, (Time.unscaledTime - startTime) / fadeInDuration);
                 }
-                volume *= maxVolume;
+                volume = Mathf.Pow(Mathf.Clamp01(volume), setExponent) * maxVolume;
                 // At full level the volume is left at the maxVolume set in play.
                 if (volume < maxVolume) {
-                    audioSource.volume = Mathf.Pow(Mathf.Clamp01(volume), setExponent);
+                    audioSource.volume = volume;
                 }
             }
         }

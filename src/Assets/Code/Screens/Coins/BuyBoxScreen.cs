@@ -36,7 +36,7 @@ namespace Assets.Code.Screens.Coins
             get { return buySupriseBoxBinding.buyBoxButton; }
         }
 
-        private Transform stopAnimationPosition;
+        private Vector3 stopAnimationPosition;
         /// <summary>
         /// This must run before showAnimated, which reads the resting position saved here.
         /// </summary>
@@ -47,9 +47,8 @@ namespace Assets.Code.Screens.Coins
             
             buySupriseBoxBinding.gameObject.SetActive(false);
             buySupriseBoxBinding.delayStuff.SetActive(false);
-            // This keeps the Transform itself, not a copy of its position, so it stores the box's
-            // resting position only while nothing else moves the box between calls.
-            stopAnimationPosition = buySupriseBoxBinding.boxGameObject.transform;
+            // A copy of the box's resting position, which later moves don't change.
+            stopAnimationPosition = buySupriseBoxBinding.boxGameObject.transform.localPosition;
             buySupriseBoxBinding.closeButton.onClick.subscribe(_ => hideAnimated());
 
             return this;
@@ -64,7 +63,7 @@ namespace Assets.Code.Screens.Coins
             // The position and scale are reset first because From() animates from the given value
             // to the current one. Starting from stale values left by an earlier run would leave
             // the box in the wrong place.
-            buySupriseBoxBinding.boxGameObject.transform.localPosition = stopAnimationPosition.localPosition;
+            buySupriseBoxBinding.boxGameObject.transform.localPosition = stopAnimationPosition;
             buySupriseBoxBinding.boxGameObject.transform.localScale = Vector3.one;
             buySupriseBoxBinding.boxGameObject.transform.DOLocalMove(startAnimationPositionParam.localPosition, 1f).From();
             // From() makes the box grow from 0.11 of its size up to full size while it travels in

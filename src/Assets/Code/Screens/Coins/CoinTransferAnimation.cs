@@ -42,6 +42,8 @@ namespace Assets.Code.Screens.Coins
                     () =>
                     {
                         var newCoin = pool.borrow();
+                        // A reused coin is still where it landed last time.
+                        newCoin.transform.localPosition = Vector3.zero;
                         var target = this.target;
                         var angle = UnityEngine.Random.value * 360f;
                         // The scatter radius is between 150 and 225 local units from the parent's

@@ -27,13 +27,16 @@ namespace Assets.Code.Screens.Forwarded {
 
     private int siblingIndex;
     private float backgroundAlpha;
+    private bool captured;
 
     /// <summary>
-    /// These are captured on every enable and restored in refresh. They must be read before the
-    /// outro changes them, or a changed value gets saved.
+    /// These are captured on the first enable and restored in refresh. They must be read before
+    /// the outro changes them, or a changed value gets saved.
     /// </summary>
     protected override void OnEnable() {
       base.OnEnable();
+      if (captured) return;
+      captured = true;
       backgroundAlpha = winningBoxRc.background.color.a;
       siblingIndex = winningBoxRc.transform.GetSiblingIndex();
     }

@@ -39,6 +39,7 @@ namespace Assets.Code.Screens.Forwarded {
     private readonly Random random = new Random();
     private GameCoinsModel gameCoins;
     protected GameCoinsView gameCoinsView;
+    private Vector3 carButtonScale;
 
     public struct CarWinnings {
       public readonly CarsSkinModel car;
@@ -79,6 +80,7 @@ namespace Assets.Code.Screens.Forwarded {
     protected override void init() {
       base.init();
       numbers = new List<LevelFinishedScreen.LinearTweenData>();
+      carButtonScale = winningsBox.carButton.transform.localScale;
       // Tapping the box opens it straight away, with glitter and no prize delay; openBox ignores
       // repeat taps.
       box.onClick.subscribe(_ => openBox(false, false, true, 0));
@@ -298,8 +300,8 @@ namespace Assets.Code.Screens.Forwarded {
         winnings.voidFold(car => {
             winningsBox.carButton.setModel(car.car);
             var t = winningsBox.carButton.transform;
-            // Enlarges the car 1.9 times on each refresh that wins a car.
-            t.localScale = t.localScale * 1.9f;
+            // Shows the car 1.9 times its own size.
+            t.localScale = carButtonScale * 1.9f;
             // Drops the tap handler left from an earlier result so a stale car is never unlocked.
             lastsub?.unsubscribe();
             lastsub = winningsBox.carButton.gameObject.uiClick().subscribe((unit, sub) => {

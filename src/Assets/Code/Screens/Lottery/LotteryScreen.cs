@@ -83,6 +83,8 @@ namespace Assets.Code.Screens.Lottery {
         }
 
         static void prepareBox(LotteryBoxBinding lotteryBoxBinding) {
+            // A box hidden in an earlier round, for lack of cars, shows again.
+            lotteryBoxBinding.gameObject.SetActive(true);
             lotteryBoxBinding.opened = false;
             lotteryBoxBinding.openingFlash.gameObject.SetActive(false);
             lotteryBoxBinding.openingFlashBang.gameObject.SetActive(false);

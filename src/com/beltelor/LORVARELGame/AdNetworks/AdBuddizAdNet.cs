@@ -89,24 +89,28 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         // Holds the latest shown video's promise. It is never reset, so a later event reaches the
         // same promise again.
         Option<Promise<bool>> futureOpt = F.none<Promise<bool>>();
-        // A fetch failure also ends a pending show with false.
+        // A failed show ends its pending promise with false and fetches the next video; a failed
+        // fetch finds no pending show.
         AdBuddizRewardedVideoManager.didFail += error => {
-          foreach (var future in futureOpt) future.tryComplete(false);
+          foreach (var future in futureOpt) if (future.tryComplete(false)) fetchAd();
         };
         AdBuddizRewardedVideoManager.didComplete += delegate {
           foreach (var future in futureOpt) future.tryComplete(true);
+          fetchAd();
         };
         AdBuddizRewardedVideoManager.didNotComplete += delegate {
           foreach (var future in futureOpt) future.tryComplete(false);
+          fetchAd();
         };
         return new IncentivizedFns(AdNetwork.AdBuddiz,
           hasAd,
           () => Future.a<bool>(p => {
             // Stored before Show so that completion events find this promise.
             futureOpt = F.some(p);
+            // Cleared at once; the next video is fetched when this one ends, so that fetch can't
+            // end this show.
+            hasAd.value = false;
             AdBuddizBinding.RewardedVideo.Show();
-            // Clears hasAd and fetches the next video right after showing.
-            fetchAd();
           })
         );
       },

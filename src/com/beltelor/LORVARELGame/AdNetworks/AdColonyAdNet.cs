@@ -81,9 +81,13 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
             isAvailable,
             () => Future<bool>.async(
               p => {
-                // Stored before the show call so the result callback can reach this promise.
+                // Stored before the show call so the result callback can reach this promise; a show
+                // that fails at once sends no result.
                 incentivizedVideoWatched = F.some(p);
-                AdColony.ShowV4VC(false, id);
+                if (!AdColony.ShowV4VC(false, id)) {
+                  p.complete(false);
+                  incentivizedVideoWatched = F.none<Promise<bool>>();
+                }
               }
             )
           );

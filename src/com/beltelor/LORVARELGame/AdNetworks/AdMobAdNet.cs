@@ -146,6 +146,10 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
                 if (Log.isDebug) Log.rdebug(string.Format("Requesting admob interstitial: {0}", d.interstitialId));
                 var ad = new InterstitialAd(d.interstitialId);
                 if (LORVARELGame.adNetworkLogging.value) registerInterstitialLogging(ad);
+                // A failed ad is dropped, so the next refresh requests a new one; a shown one is
+                // destroyed once closed.
+                ad.OnAdFailedToLoad += (sender, args) => { currentAd = F.none<InterstitialAd>(); ad.Destroy(); };
+                ad.OnAdClosed += (sender, args) => ad.Destroy();
                 ad.LoadAd(createRequest(d.childDirected, "interstitial").Build());
                 currentAd = ad.some();
               }

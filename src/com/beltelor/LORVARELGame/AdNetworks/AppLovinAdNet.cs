@@ -130,6 +130,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
                 data.callbacks.onRewardTimeout += rewardFailure;
                 data.callbacks.onUserClosedEarly += rewardFailure;
 
+                // The shown ad is used up; the next load result sets the flag again.
+                hasAd.value = false;
                 sdk.showIncentInterstitial();
               })
               .tap(f => f.onComplete(_ => sdk.loadIncentInterstitial()));

@@ -91,11 +91,11 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         },
         (data, type) => {
           var banner = createBanner(data, type == BannerCfg.Type.Top);
-          banner.load();
           // Set by the first onLoaded and never cleared here, so it stays true through later
-          // refreshes.
+          // refreshes. Subscribed before load() so a fast load callback is not missed.
           var bannerLoaded = false;
           data.bannerListener.onLoaded += () => bannerLoaded = true;
+          banner.load();
           return standardBannerFns(NETWORK, banner, () => bannerLoaded);
         },
         data => {

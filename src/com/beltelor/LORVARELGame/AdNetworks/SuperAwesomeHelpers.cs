@@ -122,11 +122,11 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
       return Future.a<Option<A>>(d => {
         var loader = SALoader.createInstance();
         // The loader must outlive scene changes or its delegate could be lost before loading
-        // finishes.
+        // finishes; it is destroyed once it has answered.
         GameObject.DontDestroyOnLoad(loader.gameObject);
         loader.loaderDelegate = new SALoaderDelegateHandler(
-          ad => d.complete(createAd(ad).some()),
-          _ => onAdFailedToLoad(network, type, placementId, d)
+          ad => { GameObject.Destroy(loader.gameObject); d.complete(createAd(ad).some()); },
+          _ => { GameObject.Destroy(loader.gameObject); onAdFailedToLoad(network, type, placementId, d); }
         );
         loader.loadAd(placementId);
       });

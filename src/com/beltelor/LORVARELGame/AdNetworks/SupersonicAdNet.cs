@@ -123,17 +123,21 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         var hasAd = RxRef.a(false);
         SupersonicEvents.onVideoAvailabilityChangedEvent += available => hasAd.value = available;
 
-        // Holds the promise of the video now on screen; only one is held, so a later show replaces
-        // an earlier one still pending.
+        // Holds the promise of the video now on screen; only one is held, so a later show ends
+        // an earlier one still pending with false.
         Option<Promise<bool>> incentivizedVideoWatched = F.none<Promise<bool>>();
         SupersonicEvents.onRewardedVideoAdRewardedEvent += placement => {
-          // Completes only with true on a reward; closing without a reward leaves the promise
-          // pending here.
+          // Completes with true on a reward; closing without a reward completes it with false
+          // below.
           foreach (var promise in incentivizedVideoWatched) {
             promise.complete(true);
           }
           // Cleared after a reward so a second reward event cannot complete the same promise
           // twice.
+          incentivizedVideoWatched = F.none<Promise<bool>>();
+        };
+        SupersonicEvents.onRewardedVideoAdClosedEvent += () => {
+          foreach (var promise in incentivizedVideoWatched) promise.complete(false);
           incentivizedVideoWatched = F.none<Promise<bool>>();
         };
 
@@ -146,6 +150,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
               return Future<bool>.async(p => {
                 // The promise is stored before show is called so a reward callback that arrives
                 // quickly still finds it.
+                foreach (var pending in incentivizedVideoWatched) pending.complete(false);
                 incentivizedVideoWatched = F.some(p);
                 Supersonic.Agent.showRewardedVideo(data.cfg.incentivizedName);
               });
