@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
@@ -249,11 +250,27 @@ namespace Game.Tests {
       using var p = new Play();
       saved(p, 0, "Forest Truck", "Forest Buggy");
       p.start();
+      // The wallet in a corner, where the coins fly to.
+      UnityEngine.Object.FindObjectOfType<Assets.Code.Currency.GameCoinsView>().icon.position = new Vector3(400, 300);
       p.run("click start", "click Forest", "click car.Forest Jeep", "click Level 1", "hold goButton 10", "trigger Finish");
       until(p, "homeOnWin");
       var won = int.Parse(Regex.Match(p.screen, @"\d+s \| (\d+)").Groups[1].Value);
       Assert.True(won > 0);
       Assert.Equal(won, wallet(p.run("click homeOnWin")));
+      // The next win reuses the coins: each scatters from the box again, within 225 of it.
+      p.run("click car.Forest Jeep", "click Level 1", "hold goButton 10", "trigger Finish");
+      var shown = new List<GameObject>();
+      var flown = 0;
+      for (var i = 0; i < 20 * 60 && GameHost.find("homeOnWin") == null; i++) {
+        EngineHost.step();
+        var coins = GameHost.live().Where(c => c.name == "coinPrefab(Clone)").ToList();
+        foreach (var coin in coins.Except(shown)) {
+          Assert.InRange(coin.transform.localPosition.magnitude, 0, 225);
+          flown++;
+        }
+        shown = coins;
+      }
+      Assert.Equal(15, flown);
     }
 
     [Fact]
