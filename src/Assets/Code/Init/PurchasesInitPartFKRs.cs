@@ -163,6 +163,8 @@ namespace Assets.Code.Init {
       gameCoinsView.onBuyCoinsClicked.subscribe(_ => {
         if (sc.active.value != buyCoinsScreen) sc.changeScreen(buyCoinsScreen);
       });
+      var euros = (NumberFormatInfo) CultureInfo.CurrentCulture.NumberFormat.Clone();
+      euros.CurrencySymbol = "€";
       // Loops over the screen's buttons and indexes iapCoins with the same index, so iapCoins must
       // hold at least as many entries as there are buttons, in matching order.
       for (var i = 0; i < buyCoinsScreen.buttons.Count; i++) {
@@ -171,8 +173,6 @@ namespace Assets.Code.Init {
         var purchase = iab.getPurchase(iapCoins[i].skuForCurrentPlatform);
         // Shows a fallback price from euro cents until store details arrive, e.g. 199 cents
         // becomes 1.99 euros, in the current culture's currency format.
-        var euros = (NumberFormatInfo) CultureInfo.CurrentCulture.NumberFormat.Clone();
-        euros.CurrencySymbol = "€";
         currentButton.price.text = (currentIap.priceEuroCents / 100.0).ToString("C", euros);
         purchase.details.subscribe(skuOpt => {
           // Store details replace the fallback; if they are empty the label is cleared.
