@@ -236,6 +236,9 @@ namespace Assets.Code.Init {
             });
 
             sc.active.subscribe(screenChanged);
+            // The ads and the offerwall may be ready after a screen shows: that screen gets them then.
+            sc.active.zip(adsPart.ads.toRxVal()).subscribe(t => fitBanner(t._1));
+            sc.active.zip(adsPart.offerwallF.toRxVal()).subscribe(t => fitOfferwall(t._1));
         }
 
         protected virtual void onLevelCompleted(LevelCompletedData data) {

@@ -6,8 +6,8 @@ namespace Assets.Code.Init {
   public partial class ScreensInitPart {
     /// <summary>
     /// Fits the menu around each new screen: the buttons of the additional buttons panel, the
-    /// banner, the offerwall button, the no-ads button and what the camera draws. Leaving the play
-    /// screen ends the level, so the next one may load.
+    /// no-ads button and what the camera draws. Leaving the play screen ends the level, so the
+    /// next one may load.
     /// </summary>
     void screenChanged(Screen s) {
       var inPlay = s is PlayScreen;
@@ -27,7 +27,10 @@ namespace Assets.Code.Init {
       var inLevel = inPlay || s == screens.levelFinished;
       screens.play.camera.cullingMask = inLevel ? defaultCullingMask : menuCullingMask;
       menuTerrain.gameObject.SetActive(!inLevel);
+    }
 
+    /// <summary>Shows or hides the banner for the screen; the ads may come after it.</summary>
+    void fitBanner(Screen s) {
       foreach (var ads in adsPart.ads.value) {
         if (s.isScreenNameInList(adsPart.showBannerScreens)) {
           if (!bannerIsShowing || adsPart.alwaysRefreshBanner) bannerIsShowing = ads.showBanner();
@@ -37,12 +40,17 @@ namespace Assets.Code.Init {
           bannerIsShowing = false;
         }
       }
+    }
 
-      // Only an offerwall that the game shows has a button; the SDK's own is turned on and off.
+    /// <summary>
+    /// Only an offerwall that the game shows has a button; the SDK's own is turned on and off. The
+    /// offerwall may come after the screen.
+    /// </summary>
+    void fitOfferwall(Screen s) {
       var offerwallScreen = s.isScreenNameInList(adsPart.showOfferwallScreens.Keys);
       var offerwallShown = adsPart.offerwallF.value.exists(ow => ow.fns.leftValue.isSome) && offerwallScreen;
       adsPart.offerwall.button.gameObject.SetActive(offerwallShown);
-      if (offerwallShown) adsPart.offerwall.setPosition(inPlay);
+      if (offerwallShown) adsPart.offerwall.setPosition(s is PlayScreen);
       foreach (var ow in adsPart.offerwallF.value) foreach (var sdk in ow.fns.rightValue) {
         if (offerwallScreen) sdk.enable();
         else sdk.disable();
