@@ -39,8 +39,8 @@ namespace Assets.Code
 			float velocity = calcForwardVelocity ();
 
 			// Counts as airborne once no wheel has touched anything for more than 0.06 seconds.
-			bool baloonOn = Time.time - lastWheelCollision >0.06f;
-			if (baloonOn) {
+			bool airborne = Time.time - lastWheelCollision >0.06f;
+			if (airborne) {
 				ponyAnimation.timeScale = 1f;
 				ponyAnimation.AnimationName = jumpAnimation;
 			} else {
