@@ -44,20 +44,20 @@ namespace Assets.Code.Utils
             {
                 generateTerrain(terrain1, lastGenerated);
                 lastGenerated += size;
-                swapTerrans();
+                swapTerrains();
             }
             else if (cameraPosition < lastGenerated - size * (5f / 3f))
             {
                 lastGenerated -= size;
                 generateTerrain(terrain2, lastGenerated - size * 2);
-                swapTerrans();
+                swapTerrains();
             }
         }
 
         /// <summary>
         /// Keeps terrain1 as the leftmost piece, which both branches above rely on.
         /// </summary>
-        private void swapTerrans()
+        private void swapTerrains()
         {
             var temp = terrain1;
             terrain1 = terrain2;
