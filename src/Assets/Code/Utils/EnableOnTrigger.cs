@@ -36,8 +36,7 @@ namespace Assets.Code.Utils
             {
                 lastTrigger = Time.time;
                 // All MonoBehaviours on that GameObject are enabled, not just the assigned one.
-                var behav = behaviour.GetComponents<MonoBehaviour>();
-                foreach (var b in behav)
+                foreach (var b in behaviour.GetComponents<MonoBehaviour>())
                 {
                     b.enabled = true;
                 }
