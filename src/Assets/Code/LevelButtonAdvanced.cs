@@ -10,11 +10,10 @@ namespace Assets.Code {
 			setLevelId (levelId);
 			var completedAchievements = world.getCompletedAchievements (levelId);
 			// Fields 1 to 3 are the normal stars, 4 the special star.
-			bool a1 = completedAchievements._1, a2 = completedAchievements._2, a3 = completedAchievements._3, a4 = completedAchievements._4;
-			setStar (star1, a1);
-			setStar (star2, a2);
-			setStar (star3, a3);
-			setStar (specialStar, a4);
+			setStar (star1, completedAchievements._1);
+			setStar (star2, completedAchievements._2);
+			setStar (star3, completedAchievements._3);
+			setStar (specialStar, completedAchievements._4);
 
 			// Locked levels hide the label and background and show the lock, if those objects are
 			// set.

@@ -12,12 +12,11 @@ namespace Assets.Code {
 		public override void setWorld (Models.WorldModel world, Models.LevelId levelId) {
 			setLevelId (levelId);
 			var completedAchievements = world.getCompletedAchievements (levelId);
-			bool a1 = completedAchievements._1, a2 = completedAchievements._2, a3 = completedAchievements._3, a4 = completedAchievements._4;
 			bool levelUnlocked = world.canPlayLevel(levelId);
-			setStar (star1, activeNormal, a1, levelUnlocked);
-			setStar (star2, activeNormal, a2, levelUnlocked);
-			setStar (star3, activeNormal, a3, levelUnlocked);
-			setStar (specialStar, activeSpecial, a4, levelUnlocked);
+			setStar (star1, activeNormal, completedAchievements._1, levelUnlocked);
+			setStar (star2, activeNormal, completedAchievements._2, levelUnlocked);
+			setStar (star3, activeNormal, completedAchievements._3, levelUnlocked);
+			setStar (specialStar, activeSpecial, completedAchievements._4, levelUnlocked);
 
 			label.gameObject.SetActive (levelUnlocked);
 			if (lockImage) lockImage.gameObject.SetActive (!levelUnlocked);
