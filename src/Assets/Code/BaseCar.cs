@@ -18,7 +18,7 @@ namespace Assets.Code {
   public abstract class BaseCar : MonoBehaviour {
     const string FINISH_TAG = "Finish";
     /// <summary>A wheel that met nothing for longer than this is in the air.</summary>
-    const float WHEEL_CONTACT_SECONDS = 0.06f;
+    protected const float WHEEL_CONTACT_SECONDS = 0.06f;
 
     public Rigidbody2D body;
     public Rigidbody2D[] wheels = new Rigidbody2D[0];

@@ -39,7 +39,7 @@ namespace Assets.Code
 			float velocity = calcForwardVelocity ();
 
 			// Counts as airborne once no wheel has touched anything for more than 0.06 seconds.
-			bool airborne = Time.time - lastWheelCollision >0.06f;
+			bool airborne = Time.time - lastWheelCollision >WHEEL_CONTACT_SECONDS;
 			if (airborne) {
 				ponyAnimation.timeScale = 1f;
 				ponyAnimation.AnimationName = jumpAnimation;
