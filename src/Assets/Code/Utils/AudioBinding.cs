@@ -18,7 +18,7 @@ namespace Assets.Code.Utils
         /// These exponents are reciprocals: a linear level l maps to l^1.66 on set.
         /// </summary>
         private const float setExponent = 1.660964f;
-        private const float getExponent = 1 / 1.660964f;
+        private const float getExponent = 1 / setExponent;
         
         private float fadeInDuration;
         private float fadeOutDuration;
