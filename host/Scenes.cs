@@ -152,7 +152,7 @@ namespace Host {
       var carGo = EngineHost.prefab(new GameObject("Car"));
       carGo.layer = SRLayers.Body;
       world.carPhysics = flavor == GameFlavor.Advanced ? carGo.AddComponent<AdvancedCar>() :
-        flavor == GameFlavor.Pony ? (BaseCar) carGo.AddComponent(game("Assets.Code.PonyCar")) : (BaseCar) carGo.AddComponent<Car>();
+        flavor == GameFlavor.Pony ? (BaseCar) carGo.AddComponent(game("Assets.Code.PonyCar")) : carGo.AddComponent<Car>();
       world.carPhysics.body = carGo.AddComponent<Rigidbody2D>();
       fill(world.carPhysics, carGo, 1);
       // Two wheels on hinges to the body, each carrying the mud particles for the ground's layer.
@@ -161,7 +161,7 @@ namespace Host {
         wheel.gameObject.layer = SRLayers.Wheel;
         var hinge = wheel.gameObject.AddComponent<HingeJoint2D>();
         hinge.connectedBody = world.carPhysics.body;
-        var mud = (Component) child(wheel.gameObject, "mud").AddComponent(game(flavor == GameFlavor.Advanced ? "Assets.Code.WheelParticlesAdvanced" : "Assets.Code.WheelParticles"));
+        var mud = child(wheel.gameObject, "mud").AddComponent(game(flavor == GameFlavor.Advanced ? "Assets.Code.WheelParticlesAdvanced" : "Assets.Code.WheelParticles"));
         set(mud, "wheelJoint", hinge);
         set(mud, "layerMask", new LayerMask { value = SRLayers.Terrain.mask });
         fill(mud, mud.gameObject, 0);
@@ -197,7 +197,7 @@ namespace Host {
     /// Advanced's fuel on its level select: a gauge of blocks, full or empty, beside the refill
     /// button, and the time until the next fuel comes.
     static void fuel(LevelSelectScreenAdvanced screen) {
-      var gauge = (Component) child(screen.gameObject, "fuel").AddComponent(game("Assets.Code.Screens.ScreenElements.WorldFuel"));
+      var gauge = child(screen.gameObject, "fuel").AddComponent(game("Assets.Code.Screens.ScreenElements.WorldFuel"));
       set(gauge, "refillButton", screen.refillButton);
       fill(gauge, gauge.gameObject, 0);
       var block = (ToggleBinding) fieldValue(fieldValue(gauge, "bar"), "block");
