@@ -38,7 +38,7 @@ namespace Host {
       set(loader, "slider", slider);
       set(loader, "status", status);
       set(loader, "mainScene", new RuntimeSceneRef { sceneName = "Main" });
-      var texts = Placeholders.fieldValue(loader, "texts");
+      var texts = fieldValue(loader, "texts");
       set(texts, "startInitialization", "Starting");
       set(texts, "loadingMainScene", "Loading");
       set(texts, "loaded", "Ready");
