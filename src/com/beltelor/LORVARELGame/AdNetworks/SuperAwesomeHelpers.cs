@@ -47,7 +47,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     
     public static Future<Option<SABannerAd>> createBanner(
       AdNetwork network,
-      int placementId, SABannerAd.BannerPosition positon, SABannerAd.BannerSize size, 
+      int placementId, SABannerAd.BannerPosition position, SABannerAd.BannerSize size, 
       SABannerAd.BannerColor color, bool parentalGateEnabled
     ) {
       // The banner is built only after the loader delivers an ad; a failed load yields None and no
@@ -57,7 +57,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         // Kept alive across scene loads so the ad and its callbacks survive scene changes.
         GameObject.DontDestroyOnLoad(bannerAd.gameObject);
         bannerAd.setAd(ad);
-        bannerAd.position = positon;
+        bannerAd.position = position;
         bannerAd.size = size;
         bannerAd.color = color;
         bannerAd.isParentalGateEnabled = parentalGateEnabled;
