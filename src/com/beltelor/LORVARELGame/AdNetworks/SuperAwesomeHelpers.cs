@@ -239,11 +239,11 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     /// The pending interstitial is shared state captured by both the refresh and show functions.
     /// </summary>
     public static InterstitialFns createInterstitialFns<A>(
-      AdNetwork NETWORK, Fn<Future<Option<A>>> createAd, Act<A> playAd
+      AdNetwork network, Fn<Future<Option<A>>> createAd, Act<A> playAd
     ) {
       var interstitialFOpt = none<Future<Option<A>>>();
       return new InterstitialFns(
-        NETWORK, new RefreshInterstitialFn(() => {
+        network, new RefreshInterstitialFn(() => {
           // Refresh when nothing is tracked or the last load failed; a load still in progress or a
           // loaded but unshown ad is left alone. For example, a finished failed load (Some(None))
           // gives true, a pending one gives false.
