@@ -85,7 +85,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
             }),
             hideBanner: () => {
               // Does nothing if the banner is not ready, so hiding before load has no effect.
-              foreach (var option in bannerF.value.flatten()) option.close();
+              foreach (var banner in bannerF.value.flatten()) banner.close();
             }
           );
         }, cfg => createInterstitialFns(

@@ -256,8 +256,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
           var ad = interstitialFOpt.flatMap(f => f.value.flatten());
           // Result is false when no loaded ad is available, so the caller can tell nothing was
           // shown.
-          return Future.successful(ad.fold(false, aOpt => {
-            playAd(aOpt);
+          return Future.successful(ad.fold(false, loadedAd => {
+            playAd(loadedAd);
             // Each loaded interstitial is played at most once; clearing lets the next refresh load
             // a new one.
             interstitialFOpt = interstitialFOpt.none;
