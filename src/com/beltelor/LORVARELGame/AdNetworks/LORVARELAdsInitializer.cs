@@ -103,13 +103,13 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
 
       // The spinner is shown if either source asks for it: ad loading, or the console "show
       // spinner" switch.
-      var anyDisableUiInput = signalsSeq.Select(_ => _._2).ToImmutableArray().anyOf(true);
+      var anyShowSpinner = signalsSeq.Select(_ => _._2).ToImmutableArray().anyOf(true);
 
       LORVARELGame.disableGameSound(_signals.disableGameSound);
       // Each value becomes a BlockUI carrying the spinner flag while input is disabled, and an
       // empty Option otherwise.
       var disableUiInputRx =
-        _signals.disableUiInput.zip(anyDisableUiInput)
+        _signals.disableUiInput.zip(anyShowSpinner)
           .map(a => a.ua(((disableInput, showSpinner) => disableInput.opt(new BlockUI(showSpinner)))));
 
       LORVARELGame.disableUIInput(disableUiInputRx);
