@@ -171,8 +171,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
             }
           );
         },
-        (Fn<AdmobCfg, IncentivizedFns>) null,
-        (Fn<AdmobCfg, LorvarelOfferwall>) null
+        null,
+        null
       );
 
     /// <summary>
