@@ -58,7 +58,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
           .getOrElse(() => F.throws<LORVARELAds>(new ArgumentException("Unknown type: " + configuration.adsEnabledWhen)))
         : !runRealLORVARELAdsInEditor.value
           ? editorLorvarelAds.getOrElse(() => new LorvarelAdsLoggerImpl())
-          : (LORVARELAds) new LorvarelAdsImpl(configuration, analytics, iab, timing)
+          : new LorvarelAdsImpl(configuration, analytics, iab, timing)
       );
 
       foreach (var t in timing) t.closeScope();
