@@ -63,37 +63,37 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
             var banner = Option<BannerView>.None;
             // Reads the variable through a closure, so the commands below act on whatever banner
             // "Create Banner" last stored.
-            var createBannerO = new HasObjFn<BannerView>(() => banner);
+            var hasBanner = new HasObjFn<BannerView>(() => banner);
             registrar.register(
               "Create Banner", () => banner = 
                 new BannerView(cfg.bannerId, bannerSize, bannerPosition)
                   .tap(registerBannerLogging).some()
             );
-            registrar.register("Load Banner", createBannerO, b => b.LoadAd(
+            registrar.register("Load Banner", hasBanner, b => b.LoadAd(
               createRequest(directedForChildren, "banner").Build()
             ));
-            registrar.register("Show Banner", createBannerO, b => b.Show());
-            registrar.register("Hide Banner", createBannerO, b => b.Hide());
-            registrar.register("Destroy Banner", createBannerO, b => {
+            registrar.register("Show Banner", hasBanner, b => b.Show());
+            registrar.register("Hide Banner", hasBanner, b => b.Hide());
+            registrar.register("Destroy Banner", hasBanner, b => {
               b.Destroy();
               // Reset so later commands don't reach a destroyed view.
               banner = Option<BannerView>.None;
             });
 
             var interstitial = Option<InterstitialAd>.None;
-            var createI = new HasObjFn<InterstitialAd>(() => interstitial);
+            var hasInterstitial = new HasObjFn<InterstitialAd>(() => interstitial);
             registrar.register(
               "Create Interstitial", () => interstitial =
                 new InterstitialAd(cfg.interstitialId).tap(registerInterstitialLogging).some()
             );
             registrar.register(
-              "Load Interstitial", createI, i => i.LoadAd(
+              "Load Interstitial", hasInterstitial, i => i.LoadAd(
                 createRequest(directedForChildren, "interstitial").Build()
               )
             );
-            registrar.register("Has Interstitial?", createI, i => i.IsLoaded());
-            registrar.register("Show Interstitial", createI, i => i.Show());
-            registrar.register("Destroy Interstitial", createI, i => {
+            registrar.register("Has Interstitial?", hasInterstitial, i => i.IsLoaded());
+            registrar.register("Show Interstitial", hasInterstitial, i => i.Show());
+            registrar.register("Destroy Interstitial", hasInterstitial, i => {
               i.Destroy();
               // Reset so later commands don't reach a destroyed ad.
               interstitial = Option<InterstitialAd>.None;
