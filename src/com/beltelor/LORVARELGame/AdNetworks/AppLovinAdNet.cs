@@ -21,12 +21,12 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
       AdNetwork.AppLovin, new[] { RuntimePlatform.Android }, 
       initData => {
         var cfg = initData.cfg;
-        var appLoving = AppLovin.getDefaultPlugin();
+        var appLovin = AppLovin.getDefaultPlugin();
         var g = new GameObject("applovin callbacks");
         var callbacks = g.AddComponent<AppLovinCallbacks>();
         // The SDK delivers its events to a GameObject by name, so the listener must be set to the
         // name of the object carrying AppLovinCallbacks.
-        appLoving.setAdListener(g.name);
+        appLovin.setAdListener(g.name);
         // Keeps the callback object alive across scene loads; otherwise SDK events would find no
         // receiver after the first scene change.
         Object.DontDestroyOnLoad(g);
@@ -36,8 +36,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         }
         
         // The SDK key has to be set before initializeSdk runs.
-        appLoving.setSdkKey(cfg.appLovin.sdkKey);
-        appLoving.initializeSdk();
+        appLovin.setSdkKey(cfg.appLovin.sdkKey);
+        appLovin.initializeSdk();
 
         // Console actions are registered each time the console is shown, and they act on the same
         // SDK instance the game uses.
@@ -46,20 +46,20 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
           foreach (var type in bannerTypes)
             dcr.register($"Show {type} Banner", () => {
               var pos = getBannerPosition(type);
-              appLoving.setAdPosition(pos.horizontal, pos.vertical);
-              appLoving.showAd();
+              appLovin.setAdPosition(pos.horizontal, pos.vertical);
+              appLovin.showAd();
             });
-          dcr.register("Hide banner", appLoving.hideAd);
-          dcr.register("Preload interstitial", appLoving.preloadInterstitial);
-          dcr.register("Interstitial loaded?", appLoving.hasPreloadedInterstitial);
-          dcr.register("Show Interstitial", () => appLoving.showInterstitial());
+          dcr.register("Hide banner", appLovin.hideAd);
+          dcr.register("Preload interstitial", appLovin.preloadInterstitial);
+          dcr.register("Interstitial loaded?", appLovin.hasPreloadedInterstitial);
+          dcr.register("Show Interstitial", () => appLovin.showInterstitial());
           
-          dcr.register("Load Incentivized", appLoving.loadIncentInterstitial);
-          dcr.register("Has Incentivized?", appLoving.isIncentInterstitialReady);
-          dcr.register("Show Incentivized", () => appLoving.showIncentInterstitial());
+          dcr.register("Load Incentivized", appLovin.loadIncentInterstitial);
+          dcr.register("Has Incentivized?", appLovin.isIncentInterstitialReady);
+          dcr.register("Show Incentivized", () => appLovin.showIncentInterstitial());
         };
 
-        return createData(new FactoryData(appLoving, callbacks));
+        return createData(new FactoryData(appLovin, callbacks));
       },
       (data, type) => {
         var sdk = data.sdk;
