@@ -154,15 +154,15 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
               sdkCfg => {
                 // The panel is added on first use only. Its status is kept and checked again
                 // before every visibility change.
-                var view = F.lazy(() => KidozSDK.Kidoz.addPanelToView(sdkCfg.panelType, sdkCfg.handlePosition));
+                var addPanelStatus = F.lazy(() => KidozSDK.Kidoz.addPanelToView(sdkCfg.panelType, sdkCfg.handlePosition));
                 return new SdkHandledOfferwallFns(
                   NETWORK,
-                  () => setSdkButtonState(view, true),
+                  () => setSdkButtonState(addPanelStatus, true),
                   () => {
                     // The UI and sound signal is cleared here directly, so hiding the panel never
                     // leaves input or sound blocked.
                     KidozSDK.Kidoz.collapsePanelView();
-                    setSdkButtonState(view, false);
+                    setSdkButtonState(addPanelStatus, false);
                     data.disableUiAndSound.value = false;
                   }
                 );
@@ -187,8 +187,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     /// <summary>
     /// If adding the panel failed, its visibility is left unchanged.
     /// </summary>
-    static void setSdkButtonState(Lazy<int> view, bool visible) {
-      if (!checkStatus("panel init", view.get)) return;
+    static void setSdkButtonState(Lazy<int> addPanelStatus, bool visible) {
+      if (!checkStatus("panel init", addPanelStatus.get)) return;
       var changeVisibilityRet =  KidozSDK.Kidoz.changePanelVisibility(visible);
       if (changeVisibilityRet != 0)
         Log.error($"Error while setting kidoz panel visibility to {visible}: {changeVisibilityRet}");
