@@ -54,7 +54,7 @@ namespace com.beltelor.LORVARELGame {
       var real = new LORVARELAnalyticsReal(
         analyticsDependencies.gaClient, analyticsDependencies.firebaseAnalytics, analyticsDependencies.settings
       );
-      analytics = logAnalytics ? new LoggingAnalytics(real) : (LORVARELAnalytics) real;
+      analytics = logAnalytics ? new LoggingAnalytics(real) : real;
       foreach (var t in timing) t.closeScope();
 
       foreach (var t in timing) t.openScope("iab");

@@ -15,7 +15,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     public static readonly AndroidJavaClass klass = new AndroidJavaClass(PACKAGE + "InneractiveBridge");
 
     /// <summary>A Java Integer, or null for None.</summary>
-    public static object ageToJava(Option<int> age) => age.isSome ? (object) age.get : null;
+    public static object ageToJava(Option<int> age) => age.isSome ? age.get : null;
 
     /// <summary>The gender's name, or null for None.</summary>
     public static object toJava(Option<InneractiveCfg.Gender> gender) => gender.isSome ? gender.get.ToString() : null;
