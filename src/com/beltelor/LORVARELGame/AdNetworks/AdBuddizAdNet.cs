@@ -88,25 +88,25 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         fetchAd();
         // Holds the latest shown video's promise. It is never reset, so a later event reaches the
         // same promise again.
-        Option<Promise<bool>> futureOpt = F.none<Promise<bool>>();
+        Option<Promise<bool>> promiseOpt = F.none<Promise<bool>>();
         // A failed show ends its pending promise with false and fetches the next video; a failed
         // fetch finds no pending show.
         AdBuddizRewardedVideoManager.didFail += error => {
-          foreach (var future in futureOpt) if (future.tryComplete(false)) fetchAd();
+          foreach (var promise in promiseOpt) if (promise.tryComplete(false)) fetchAd();
         };
         AdBuddizRewardedVideoManager.didComplete += delegate {
-          foreach (var future in futureOpt) future.tryComplete(true);
+          foreach (var promise in promiseOpt) promise.tryComplete(true);
           fetchAd();
         };
         AdBuddizRewardedVideoManager.didNotComplete += delegate {
-          foreach (var future in futureOpt) future.tryComplete(false);
+          foreach (var promise in promiseOpt) promise.tryComplete(false);
           fetchAd();
         };
         return new IncentivizedFns(AdNetwork.AdBuddiz,
           hasAd,
           () => Future.a<bool>(p => {
             // Stored before Show so that completion events find this promise.
-            futureOpt = F.some(p);
+            promiseOpt = F.some(p);
             // Cleared at once; the next video is fetched when this one ends, so that fetch can't
             // end this show.
             hasAd.value = false;
