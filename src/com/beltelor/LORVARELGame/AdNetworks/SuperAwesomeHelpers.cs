@@ -47,7 +47,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     
     public static Future<Option<SABannerAd>> createBanner(
       AdNetwork network,
-      int placementId, SABannerAd.BannerPosition positon, SABannerAd.BannerSize size, 
+      int placementId, SABannerAd.BannerPosition position, SABannerAd.BannerSize size, 
       SABannerAd.BannerColor color, bool parentalGateEnabled
     ) {
       // The banner is built only after the loader delivers an ad; a failed load yields None and no
@@ -57,7 +57,7 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
         // Kept alive across scene loads so the ad and its callbacks survive scene changes.
         GameObject.DontDestroyOnLoad(bannerAd.gameObject);
         bannerAd.setAd(ad);
-        bannerAd.position = positon;
+        bannerAd.position = position;
         bannerAd.size = size;
         bannerAd.color = color;
         bannerAd.isParentalGateEnabled = parentalGateEnabled;
@@ -239,11 +239,11 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
     /// The pending interstitial is shared state captured by both the refresh and show functions.
     /// </summary>
     public static InterstitialFns createInterstitialFns<A>(
-      AdNetwork NETWORK, Fn<Future<Option<A>>> createAd, Act<A> playAd
+      AdNetwork network, Fn<Future<Option<A>>> createAd, Act<A> playAd
     ) {
       var interstitialFOpt = none<Future<Option<A>>>();
       return new InterstitialFns(
-        NETWORK, new RefreshInterstitialFn(() => {
+        network, new RefreshInterstitialFn(() => {
           // Refresh when nothing is tracked or the last load failed; a load still in progress or a
           // loaded but unshown ad is left alone. For example, a finished failed load (Some(None))
           // gives true, a pending one gives false.
@@ -256,8 +256,8 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
           var ad = interstitialFOpt.flatMap(f => f.value.flatten());
           // Result is false when no loaded ad is available, so the caller can tell nothing was
           // shown.
-          return Future.successful(ad.fold(false, aOpt => {
-            playAd(aOpt);
+          return Future.successful(ad.fold(false, loadedAd => {
+            playAd(loadedAd);
             // Each loaded interstitial is played at most once; clearing lets the next refresh load
             // a new one.
             interstitialFOpt = interstitialFOpt.none;
