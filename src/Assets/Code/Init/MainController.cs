@@ -126,11 +126,9 @@ namespace Assets.Code.Init {
       Future<Texture2D> mainLogoTextureReplacement,
       Option<GreedyGameLORVARELManager> greedyGameManager
     ) {
-      // The config is mapped to its base type for the ads part, which only needs the base type.
-      var gameConfigBase = gameConfig.mapVal(c => (GameConfigBase) c);
       return init(
         stageReporting, gameData, screens, background, menuTerrain, backgroundAudio, modelsInitPart,
-        createAdsPart: () => new AdsInitPart(offerwall, noAds, ads, analytics, unlockScreensWithAds, iab, lorvarelConfig.future, gameConfigBase, greedyGameManager),
+        createAdsPart: () => new AdsInitPart(offerwall, noAds, ads, analytics, unlockScreensWithAds, iab, lorvarelConfig.future, gameConfig, greedyGameManager),
         createScreensPart: (selectedWorld, adsPart) => new ScreensInitPartAdvanced(
           gameData, modelsInitPart.wModels, screens,
           rateUs, additionalButtonsPanel, selectedWorld, isLevelTestMode,

@@ -41,7 +41,7 @@ namespace Assets.Code.Init {
         stageReporting, gameData, screens, background, menuTerrain, backgroundAudio, modelsInitPart,
         () => new AdsInitPart(
           offerwall, noAds, ads, analytics, unlockScreensWithAds, iab, lorvarelConfig.future,
-          gameConfig.mapVal(cfg => (GameConfigBase) cfg),
+          gameConfig,
           greedyGameManager
         ),
         (selectedWorld, adsPart) => ScreensInitPartPony.create(

@@ -44,7 +44,7 @@ namespace Assets.Code.Init {
       AdvancedGameConfig gameConfig, DialogFactory dialogFactory, Future<Texture2D> mainLogoTextureReplacement
     ) : base(
       gameData, wModels, screens, rateUs, additionalButtonsPanel, selectedWorld, isLevelTestMode, adsPart,
-      menuTerrain, buyWholeGameScreens, analytics, iab, batchOpt, lorvarelConfig, gameConfig.mapVal(c => c),
+      menuTerrain, buyWholeGameScreens, analytics, iab, batchOpt, lorvarelConfig, gameConfig,
       dialogFactory, mainLogoTextureReplacement
     ) {
       this.gameData = gameData;

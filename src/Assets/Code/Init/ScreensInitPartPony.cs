@@ -39,7 +39,7 @@ namespace Assets.Code.Init {
     ) : base(
       gameData, wModels, screens, rateUs, additionalButtonsPanel, selectedWorld, isLevelTestMode, adsPart,
       menuTerrain, buyWholeGameScreens, analytics, iab, batchOpt, lorvarelConfig,
-      gameConfigOpt.mapVal<PonyGameConfig, GameConfigBase>(cfg => cfg), dialogFactory, mainLogoTextureReplacement,
+      gameConfigOpt, dialogFactory, mainLogoTextureReplacement,
       ponyScreen.Yield<Screen>()
     ) {
       this.ponyScreen = ponyScreen;
