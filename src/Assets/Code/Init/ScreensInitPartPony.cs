@@ -35,11 +35,11 @@ namespace Assets.Code.Init {
       AdsInitPart adsPart, Ferr2DT_PathTerrain menuTerrain, 
       ImmutableArray<IHasBuyWholeGameButton> buyWholeGameScreens, LORVARELAnalytics analytics, ITLPIAB iab, 
       Option<BatchOps> batchOpt, IDelayedInitSubsystem<LORVARELConfig> lorvarelConfig, 
-      PonyGameConfig gameConfigOpt, DialogFactory dialogFactory, Future<Texture2D> mainLogoTextureReplacement
+      PonyGameConfig gameConfig, DialogFactory dialogFactory, Future<Texture2D> mainLogoTextureReplacement
     ) : base(
       gameData, wModels, screens, rateUs, additionalButtonsPanel, selectedWorld, isLevelTestMode, adsPart,
       menuTerrain, buyWholeGameScreens, analytics, iab, batchOpt, lorvarelConfig,
-      gameConfigOpt, dialogFactory, mainLogoTextureReplacement,
+      gameConfig, dialogFactory, mainLogoTextureReplacement,
       ponyScreen.Yield<Screen>()
     ) {
       this.ponyScreen = ponyScreen;
