@@ -40,9 +40,8 @@ namespace Assets.Code.Init {
     ) {
       // Ads start later; the state model follows their future so reward availability stays false
       // until the ads subsystem is ready.
-      var f_state = adsF.future;
       var state = new FKRsStateModel(
-        f_state
+        adsF.future
         .map(ads => ads.incentivizedAdAvailable)
         .toRxVal(initial: false)
       );
