@@ -35,14 +35,14 @@ namespace Assets.Code.Init {
       OfferwallButtonPositions offerwall, Ferr2DT_PathTerrain menuTerrain, AudioSource backgroundAudio,
       ImmutableArray<ItemUnlockScreen> unlockScreens, ImmutableArray<ItemUnlockScreenWithAds> unlockScreensWithAds, ImmutableArray<IHasBuyWholeGameButton> buyWholeGameScreens,
       IRxRef<bool> unlockedAll, ModelsInitPart modelsInitPart, LORVARELAnalytics analytics,
-      IDelayedInitSubsystem<LORVARELAds> adsF, Option<BatchOps> batchOpt, IDelayedInitSubsystem<LORVARELConfig> lorvarelConfig, FKRsGameConfig gameConfig,
+      IDelayedInitSubsystem<LORVARELAds> ads, Option<BatchOps> batchOpt, IDelayedInitSubsystem<LORVARELConfig> lorvarelConfig, FKRsGameConfig gameConfig,
       DialogFactory dialogFactory, Future<Unit> noAdsDisabled, Future<Texture2D> mainLogoTextureReplacement, Option<GreedyGameLORVARELManager> greedyGameManager
     ) {
       // Ads start later; the state model follows their future so reward availability stays false
       // until the ads subsystem is ready.
       var state = new FKRsStateModel(
-        adsF.future
-        .map(ads => ads.incentivizedAdAvailable)
+        ads.future
+        .map(a => a.incentivizedAdAvailable)
         .toRxVal(initial: false)
       );
       
@@ -84,19 +84,19 @@ namespace Assets.Code.Init {
       return init(
         stageReporting, gameData, screens, background, menuTerrain, backgroundAudio, modelsInitPart,
         () => new AdsInitPartFKRs(
-          offerwall, noAds, modelsInitPart.wModels, adsF, analytics, unlockScreensWithAds, iab, lorvarelConfig.future, gameConfig,
+          offerwall, noAds, modelsInitPart.wModels, ads, analytics, unlockScreensWithAds, iab, lorvarelConfig.future, gameConfig,
           greedyGameManager
         ),
-        (selectedWorld, ads) => new ScreensInitPartFKR(
+        (selectedWorld, adsPart) => new ScreensInitPartFKR(
           gameData, modelsInitPart.wModels, screens, rateUs, additionalButtonsPanel,
-          selectedWorld, isLevelTestMode, ads, menuTerrain, buyWholeGameScreens,
+          selectedWorld, isLevelTestMode, adsPart, menuTerrain, buyWholeGameScreens,
           analytics, iab, batchOpt, lorvarelConfig, gameConfig, dialogFactory,
           state.gameCoins, gameCoinsView,
           gameData.currencyModule.lotteryScreen.clone(), buyCoinsScreen, buyBoxScreen, inBuyCoinsScreenPromise,
           mainLogoTextureReplacement
         ),
         screensPart => new PurchasesInitPartFKRs(
-          modelsInitPart.cModels, modelsInitPart.wModels, adsF.future, screens, gameData.gameIAPs, iab,
+          modelsInitPart.cModels, modelsInitPart.wModels, ads.future, screens, gameData.gameIAPs, iab,
           screensPart, noAds, unlockedAll, unlockScreens, buyWholeGameScreens, analytics,
           gameConfig, dialogFactory,
           state.gameCoins, gameCoinsView, gameData.currencyModule.buyCoins, buyBoxScreen, buyCoinsScreen,

@@ -24,7 +24,7 @@ namespace Assets.Code.Init {
   /// </summary>
   public class MainControllerPony : MainController<AdsInitPart, ScreensInitPartPony, PurchasesInitPartPony> {
     /// <summary>
-    /// Same inputs as the coin variant, except the config type and the ads subsystem name.
+    /// Same inputs as the coin variant, except the config type.
     /// </summary>
     public static IEnumerator init(
       StageReporting<InitStageName> stageReporting, DataForGameTypePony gameData, ScreensBinding screens,
