@@ -22,11 +22,11 @@ namespace Assets.Code.Models {
 
     public bool rewardFuelOnWin { get { return false; } }
 
-    public AdvancedGameModel(AdvancedSettings gameConfig, DataForGameTypeAdvanced gameData) {
+    public AdvancedGameModel(AdvancedSettings settings, DataForGameTypeAdvanced gameData) {
       this.gameData = gameData;
-      this.maxFuel = gameConfig.maxFuel;
-      this.fuelWait = gameConfig.fuelWait;
-      this.freeRefills = gameConfig.freeRefills;
+      this.maxFuel = settings.maxFuel;
+      this.fuelWait = settings.fuelWait;
+      this.freeRefills = settings.freeRefills;
       _currentFuel = PrefVal.player.integer(PREFIX + "fuel", maxFuel).toRxRef();
       // Trims a saved value above the current maxFuel.
       if (_currentFuel.value > maxFuel) _currentFuel.value = maxFuel;
