@@ -48,26 +48,26 @@ namespace Assets.Code.Init {
       
       // True only once billing reports a defined, supported value; until then the coin display
       // stays hidden.
-      var f_iabSupports = 
+      var billingSupported = 
         iab.billingSupported.toRxVal()
         .map(opt => opt.flatten().isDefined);
       
       // The screens part completes this promise later; until it does, the coin screen counts as
       // not open.
       Promise<IRxVal<bool>> inBuyCoinsScreenPromise;
-      var f_inBuyCoinsScreen = 
+      var inBuyCoinsScreen = 
         Future<IRxVal<bool>>.async(out inBuyCoinsScreenPromise)
         .toRxVal(initial: false);
 
       // Coins show only when billing is supported and the coin shop is not open, so the balance is
       // never shown twice.
-      var f_showCoinsUI = 
-        f_iabSupports.zip(f_inBuyCoinsScreen)
+      var showCoinsUI = 
+        billingSupported.zip(inBuyCoinsScreen)
         .map(t => t.ua((bs, ibcs) => bs && !ibcs));
       // The display is parented to the extra buttons panel and bound to the live coin balance.
       var gameCoinsView =
         gameData.currencyModule.gameCoinsView.clone(parent: additionalButtonsPanel)
-        .init(state.gameCoins.rx, visible: f_showCoinsUI);
+        .init(state.gameCoins.rx, visible: showCoinsUI);
       var buyCoinsScreen =
         gameData.currencyModule.buyCoinsScreen.clone()
         .init(gameCoinsView);
