@@ -73,7 +73,7 @@ namespace Assets.Code.Init {
 
       stageReporting.start(InitStageName.ModelsInit);
       yield return null;
-      var mc = new ModelsInitPart(gameData, tlpgame.iab, tlpgame.analytics, timing);
+      var modelsInitPart = new ModelsInitPart(gameData, tlpgame.iab, tlpgame.analytics, timing);
       var dialogFactory = new DialogFactory(main.canvasForeground, main.gameData.gamePrefabs.dialogPrefab);
 
       // DConsole
@@ -86,7 +86,7 @@ namespace Assets.Code.Init {
       // batchUnlockedAll is passed in so the batch config can set it, which flows into unlockedAll
       // through the subscription above.
       var batchOpt = BatchGameSupport.instance.createBatchCfg(
-        mc.wModels, batchUnlockedAll, tlpgame.analytics, dialogFactory
+        modelsInitPart.wModels, batchUnlockedAll, tlpgame.analytics, dialogFactory
       ).map(BatchSupport.init);
       stageReporting.finish(InitStageName.BatchInit);
 
@@ -129,7 +129,7 @@ namespace Assets.Code.Init {
             main.screens, tlpgame.iab, main.rateUs, main.additionalButtonsPanel,
             main.background, main.noAds, isLevelTestMode, main.offerwallButtonPositions,
             main.menuTerrain, main.backgroundAudio, main.unlockScreens, main.unlockScreensWithAds,
-            main.buyWholeGameScreens, unlockedAll, mc, tlpgame.analytics,
+            main.buyWholeGameScreens, unlockedAll, modelsInitPart, tlpgame.analytics,
             ads, batchOpt, lorvarelConfig, gameConfig.cast().to<AdvancedGameConfig>(),
             dialogFactory, noAdsDisabled, mainLogoTextureReplacement, ggManager
           );
@@ -140,7 +140,7 @@ namespace Assets.Code.Init {
             main.screens, tlpgame.iab, main.rateUs, main.additionalButtonsPanel,
             main.background, main.noAds, isLevelTestMode, main.offerwallButtonPositions,
             main.menuTerrain, main.backgroundAudio, main.unlockScreens, main.unlockScreensWithAds,
-            main.buyWholeGameScreens, unlockedAll, mc, tlpgame.analytics,
+            main.buyWholeGameScreens, unlockedAll, modelsInitPart, tlpgame.analytics,
             ads, batchOpt, lorvarelConfig, gameConfig.cast().to<PonyGameConfig>(),
             dialogFactory, noAdsDisabled, mainLogoTextureReplacement, ggManager
           );
@@ -152,7 +152,7 @@ namespace Assets.Code.Init {
             main.screens, tlpgame.iab, main.rateUs, main.additionalButtonsPanel,
             main.background, main.noAds, isLevelTestMode, main.offerwallButtonPositions,
             main.menuTerrain, main.backgroundAudio, main.unlockScreens, main.unlockScreensWithAds,
-            main.buyWholeGameScreens, unlockedAll, mc, tlpgame.analytics,
+            main.buyWholeGameScreens, unlockedAll, modelsInitPart, tlpgame.analytics,
             ads, batchOpt, lorvarelConfig, gameConfig.cast().to<FKRsGameConfig>(),
             dialogFactory, noAdsDisabled, mainLogoTextureReplacement, ggManager
           );
