@@ -140,7 +140,7 @@ namespace Assets.Code.Init {
       // This goes back first and then opens the info panel for the following level, rather than
       // loading it directly.
       sc.back();
-      levelSelect.showLevelInfoPanel((LevelId) selectedLevelNumber.next);
+      levelSelect.showLevelInfoPanel(selectedLevelNumber.next);
     }
 
     /// <summary>
