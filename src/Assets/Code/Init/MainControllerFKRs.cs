@@ -35,40 +35,39 @@ namespace Assets.Code.Init {
       OfferwallButtonPositions offerwall, Ferr2DT_PathTerrain menuTerrain, AudioSource backgroundAudio,
       ImmutableArray<ItemUnlockScreen> unlockScreens, ImmutableArray<ItemUnlockScreenWithAds> unlockScreensWithAds, ImmutableArray<IHasBuyWholeGameButton> buyWholeGameScreens,
       IRxRef<bool> unlockedAll, ModelsInitPart modelsInitPart, LORVARELAnalytics analytics,
-      IDelayedInitSubsystem<LORVARELAds> adsF, Option<BatchOps> batchOpt, IDelayedInitSubsystem<LORVARELConfig> lorvarelConfig, FKRsGameConfig gameConfig,
+      IDelayedInitSubsystem<LORVARELAds> ads, Option<BatchOps> batchOpt, IDelayedInitSubsystem<LORVARELConfig> lorvarelConfig, FKRsGameConfig gameConfig,
       DialogFactory dialogFactory, Future<Unit> noAdsDisabled, Future<Texture2D> mainLogoTextureReplacement, Option<GreedyGameLORVARELManager> greedyGameManager
     ) {
       // Ads start later; the state model follows their future so reward availability stays false
       // until the ads subsystem is ready.
-      var f_state = adsF.future;
       var state = new FKRsStateModel(
-        f_state
-        .map(ads => ads.incentivizedAdAvailable)
+        ads.future
+        .map(a => a.incentivizedAdAvailable)
         .toRxVal(initial: false)
       );
       
       // True only once billing reports a defined, supported value; until then the coin display
       // stays hidden.
-      var f_iabSupports = 
+      var billingSupported = 
         iab.billingSupported.toRxVal()
         .map(opt => opt.flatten().isDefined);
       
       // The screens part completes this promise later; until it does, the coin screen counts as
       // not open.
       Promise<IRxVal<bool>> inBuyCoinsScreenPromise;
-      var f_inBuyCoinsScreen = 
+      var inBuyCoinsScreen = 
         Future<IRxVal<bool>>.async(out inBuyCoinsScreenPromise)
         .toRxVal(initial: false);
 
       // Coins show only when billing is supported and the coin shop is not open, so the balance is
       // never shown twice.
-      var f_showCoinsUI = 
-        f_iabSupports.zip(f_inBuyCoinsScreen)
+      var showCoinsUI = 
+        billingSupported.zip(inBuyCoinsScreen)
         .map(t => t.ua((bs, ibcs) => bs && !ibcs));
       // The display is parented to the extra buttons panel and bound to the live coin balance.
       var gameCoinsView =
         gameData.currencyModule.gameCoinsView.clone(parent: additionalButtonsPanel)
-        .init(state.gameCoins.rx, visible: f_showCoinsUI);
+        .init(state.gameCoins.rx, visible: showCoinsUI);
       var buyCoinsScreen =
         gameData.currencyModule.buyCoinsScreen.clone()
         .init(gameCoinsView);
@@ -85,19 +84,19 @@ namespace Assets.Code.Init {
       return init(
         stageReporting, gameData, screens, background, menuTerrain, backgroundAudio, modelsInitPart,
         () => new AdsInitPartFKRs(
-          offerwall, noAds, modelsInitPart.wModels, adsF, analytics, unlockScreensWithAds, iab, lorvarelConfig.future, gameConfig,
+          offerwall, noAds, modelsInitPart.wModels, ads, analytics, unlockScreensWithAds, iab, lorvarelConfig.future, gameConfig,
           greedyGameManager
         ),
-        (selectedWorld, ads) => new ScreensInitPartFKR(
+        (selectedWorld, adsPart) => new ScreensInitPartFKR(
           gameData, modelsInitPart.wModels, screens, rateUs, additionalButtonsPanel,
-          selectedWorld, isLevelTestMode, ads, menuTerrain, buyWholeGameScreens,
+          selectedWorld, isLevelTestMode, adsPart, menuTerrain, buyWholeGameScreens,
           analytics, iab, batchOpt, lorvarelConfig, gameConfig, dialogFactory,
           state.gameCoins, gameCoinsView,
           gameData.currencyModule.lotteryScreen.clone(), buyCoinsScreen, buyBoxScreen, inBuyCoinsScreenPromise,
           mainLogoTextureReplacement
         ),
         screensPart => new PurchasesInitPartFKRs(
-          modelsInitPart.cModels, modelsInitPart.wModels, adsF.future, screens, gameData.gameIAPs, iab,
+          modelsInitPart.cModels, modelsInitPart.wModels, ads.future, screens, gameData.gameIAPs, iab,
           screensPart, noAds, unlockedAll, unlockScreens, buyWholeGameScreens, analytics,
           gameConfig, dialogFactory,
           state.gameCoins, gameCoinsView, gameData.currencyModule.buyCoins, buyBoxScreen, buyCoinsScreen,
