@@ -28,8 +28,8 @@ namespace Assets.Code.Screens {
       // Runs again on every world change, rebuilding the forwarded layout for the new world.
       selectedWorld.subscribe(w => {
         // Drops the previous layout's subscription before its object is destroyed.
-        foreach (var screen in lastSub) {
-          screen.unsubscribe();
+        foreach (var sub in lastSub) {
+          sub.unsubscribe();
         }
 
         if (currentScreen) Destroy(currentScreen.gameObject);
