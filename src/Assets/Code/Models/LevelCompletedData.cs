@@ -18,14 +18,14 @@ namespace Assets.Code.Models {
     public readonly Option<FinishPlace> finishPlaceOpt;
 
     public LevelCompletedData(
-      bool won, int achievementsGathered, int maxAchievements, int clickGoCount, float playTime, float speed,
+      bool won, int coins, int stars, int clickGoCount, float playTime, float fps,
       Option<LevelCompletedAdvancedData> advancedData, float distance, Option<FinishPlace> finishPlace
     ) {
       this.won = won;
-      coins = achievementsGathered;
-      stars = maxAchievements;
+      this.coins = coins;
+      this.stars = stars;
       time = playTime;
-      fps = speed;
+      this.fps = fps;
       this.advancedData = advancedData;
       this.distance = distance;
       finishPlaceOpt = finishPlace;

@@ -108,8 +108,8 @@ namespace Assets.Code.Screens {
             // INITIALIZE CONSOLE
             Act<uint> testFinishedAct =
                 place => _finished.push(new LevelCompletedData(
-                    won: true, achievementsGathered: 111, maxAchievements: achievementStars.value, clickGoCount: clickedGoTimes,
-                    playTime: getLevelPlayTime(), speed: 100f,
+                    won: true, coins: 111, stars: achievementStars.value, clickGoCount: clickedGoTimes,
+                    playTime: getLevelPlayTime(), fps: 100f,
                     advancedData: F.opt(car as AdvancedCar).map(adv => new LevelCompletedAdvancedData(
                         backflips: adv.backflips.value,
                         frontflips: adv.frontflips.value,
@@ -561,12 +561,10 @@ namespace Assets.Code.Screens {
             // example, 1800 frames in 60 s gives 30.
             float fps = gameFrameCount / realTimePerformanceTime;
 
-            // Coins go into achievementsGathered and the star count into maxAchievements. The slot
-            // labelled speed carries the FPS.
             _finished.push(new LevelCompletedData(
-                won: won, achievementsGathered: coins, maxAchievements: achievementStars.value,
+                won: won, coins: coins, stars: achievementStars.value,
                 clickGoCount: clickedGoTimes, playTime: getLevelPlayTime(),
-                speed: fps,
+                fps: fps,
                 advancedData: F.opt(car as AdvancedCar).map(adv => new LevelCompletedAdvancedData(
                     backflips: adv.backflips.value,
                     frontflips: adv.frontflips.value,
