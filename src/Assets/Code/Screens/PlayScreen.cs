@@ -411,8 +411,8 @@ namespace Assets.Code.Screens {
                 if (data.sprite == null || data.sound == null) {
                     Log.error("Hit Sound Data element is not set in [" + worldLp.name + "]");
                 } else {
-                    var sprite = data.sprite.GetInstanceID();
-                    collisionSounds[sprite] = data.sound;
+                    var spriteId = data.sprite.GetInstanceID();
+                    collisionSounds[spriteId] = data.sound;
                 }
             }
             car.collisions.subscribe(carCollision);
@@ -426,13 +426,13 @@ namespace Assets.Code.Screens {
                             Log.error("Drive Sound Data element is not set in [" + worldLp.name + "]");
                             continue;
                         }
-                        var sprite = soundData.sprite.GetInstanceID();
+                        var spriteId = soundData.sprite.GetInstanceID();
 
                         // One player is made per configured surface, and all are attached to the
                         // car body.
                         var player = car.body.gameObject.AddComponent<ContinuousSoundPlayer>();
                         player.init(soundData.sound, false);
-                        driveSounds[sprite] = player;
+                        driveSounds[spriteId] = player;
                     }
                     // Stops the previous surface sound and starts the one mapped to the new
                     // sprite. Contact with an unmapped sprite or with no surface leaves everything
