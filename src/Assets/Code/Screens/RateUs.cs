@@ -150,10 +150,10 @@ namespace Assets.Code.Screens {
         .uiClick()
         .join(dialogPosSmall.gameObject.uiClick())
         .subscribe(_ => {
-          // Clicks only act while the small dialog is visible; moveCarToBig hides it, so repeated
+          // Clicks only act while the small dialog is visible; moveMascotToBig hides it, so repeated
           // clicks do not reopen the question.
           if (dialogPosSmall.gameObject.activeSelf) {
-            moveCarToBig();
+            moveMascotToBig();
             askDoYouLike();
           }
         });
@@ -179,7 +179,7 @@ namespace Assets.Code.Screens {
       return settings;
     }
 
-    void moveCarToBig() {
+    void moveMascotToBig() {
       dialogPosSmall.gameObject.SetActive(false);
 
       // The slide runs only when the mascot is not already at the big spot. The final callback
@@ -275,7 +275,7 @@ namespace Assets.Code.Screens {
     }
 
     void sendForm(string text) {
-      moveCarToBig();
+      moveMascotToBig();
 
       dialogCompleted();
 
