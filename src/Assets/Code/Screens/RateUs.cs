@@ -381,20 +381,20 @@ namespace Assets.Code.Screens {
     public void hide() {
       try {
         init();
-        // A mascot at the big spot slides out first, and hide2 runs only after that.
+        // A mascot at the big spot slides out first, and finishHide runs only after that.
         if (!isActive) return;
 
         // Move the mascot if it's not in small position but in big position.
         if (mascot.transform.parent == mascotPosBig)
-          mascot.transform.DOLocalMoveX(-400f, 0.5f).OnComplete(hide2);
+          mascot.transform.DOLocalMoveX(-400f, 0.5f).OnComplete(finishHide);
         else
-          hide2();
+          finishHide();
       } catch (Exception e) {
         Log.error(e);
       }
     }
 
-    void hide2() {
+    void finishHide() {
       // isActive stays true until the slide-out ends, so show returns early during it.
       isActive = false;
 
