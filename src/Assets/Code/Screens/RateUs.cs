@@ -166,8 +166,8 @@ namespace Assets.Code.Screens {
     #region Dialog animations
 
     FloatingWindow makeMascotInfoWindow(string text) {
-      var settings = FloatingWindow.create(text, pool, Vector2.zero);
-      var window = settings.gameObject;
+      var infoWindow = FloatingWindow.create(text, pool, Vector2.zero);
+      var window = infoWindow.gameObject;
       var rectT = window.GetComponent<RectTransform>();
       rectT.SetParent(dialogPosSmall, false);
       rectT.anchorMin = Vector2.zero;
@@ -176,7 +176,7 @@ namespace Assets.Code.Screens {
       rectT.sizeDelta = Vector2.zero;
       window.SetActive(false);
 
-      return settings;
+      return infoWindow;
     }
 
     void moveMascotToBig() {
