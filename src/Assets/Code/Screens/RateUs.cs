@@ -34,8 +34,7 @@ namespace Assets.Code.Screens {
       // Play time is written to prefs only once a minute, so up to a minute of play since the last
       // write can be lost when the app exits.
       ASync.EveryXSeconds(60f, () => {
-        var r = getTotalPlayTime();
-        totalTime.value = r;
+        totalTime.value = getTotalPlayTime();
         return true;
       });
     }
@@ -352,8 +351,7 @@ namespace Assets.Code.Screens {
         // forceShow skips the play-time and completed checks, but not the config and
         // already-active checks.
         if (!forceShow) {
-          var t = getTotalPlayTime();
-          if (t < rateUsDelay) return;
+          if (getTotalPlayTime() < rateUsDelay) return;
 
           if (completed.value) return;
         }
