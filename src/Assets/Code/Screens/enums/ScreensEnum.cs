@@ -26,7 +26,7 @@ namespace Assets.Code.Screens.enums {
       Either<string, ScreensEnum>.Left($"Unkown screen name '{name}'");
   }
 
-  public class MascotTriggers2 {
+  public class MascotTriggersParser {
     /// <summary>
     /// Matching is exact and case-sensitive; unknown names give none rather than an error.
     /// </summary>
