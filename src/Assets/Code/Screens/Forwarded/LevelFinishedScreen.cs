@@ -59,10 +59,10 @@ namespace Assets.Code.Screens.Forwarded {
             // finish.
             if (numbers.nonEmpty()) numbers.RemoveAll(time => time.update());
 
-            if (Application.isEditor) workInProgress(world);
+            if (Application.isEditor) refreshOutlines(world);
         }
 
-        void workInProgress(WorldModel world) {
+        void refreshOutlines(WorldModel world) {
             textOutlines(world);
             pictureOutline(world);
         }
