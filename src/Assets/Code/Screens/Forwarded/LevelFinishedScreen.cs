@@ -57,7 +57,7 @@ namespace Assets.Code.Screens.Forwarded {
         public virtual void Update() {
             // Tweens that reached their target are removed, so the list empties once both counters
             // finish.
-            if (numbers.nonEmpty()) numbers.RemoveAll(time => time.update());
+            if (numbers.nonEmpty()) numbers.RemoveAll(tween => tween.update());
 
             if (Application.isEditor) refreshOutlines(world);
         }
@@ -97,7 +97,7 @@ namespace Assets.Code.Screens.Forwarded {
         protected override void OnEnable() {
             base.OnEnable();
             foreach (var star in stars) star.DORestart();
-            foreach (var star in starsParticles) star.Play(true);
+            foreach (var particles in starsParticles) particles.Play(true);
         }
 
 
