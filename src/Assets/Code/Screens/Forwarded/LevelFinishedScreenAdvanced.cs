@@ -130,9 +130,9 @@ namespace Assets.Code.Screens.Forwarded {
         /// Rounds to tenths and formats as m:ss.t; 75.46 seconds becomes 755 tenths, which shows as
         /// 1:15.5.
         /// </summary>
-        public static string timeFormat(float floatTime, bool milliseconds) {
+        public static string timeFormat(float floatTime, bool tenths) {
             var time = Mathf.RoundToInt(floatTime * 10f);
-            var decimals = milliseconds ? string.Format(".{0:D1}", time % 10) : "";
+            var decimals = tenths ? string.Format(".{0:D1}", time % 10) : "";
             return string.Format("{0}:{1:D2}{2}", time / 10 / 60, time / 10 % 60, decimals);
         }
 
