@@ -136,12 +136,12 @@ namespace Assets.Code.Screens.Forwarded {
             return string.Format("{0}:{1:D2}{2}", time / 10 / 60, time / 10 % 60, decimals);
         }
 
-        void doStarStuff(AdvancedLevelResult.StarState starState, StarWithParticlesBinding go) {
+        void doStarStuff(AdvancedLevelResult.StarState starState, StarWithParticlesBinding star) {
             // Stars earned before show at once. Stars earned now start hidden and animate in their
             // slot.
-            go.setActive(starState == AdvancedLevelResult.StarState.GOT_BEFORE);
+            star.setActive(starState == AdvancedLevelResult.StarState.GOT_BEFORE);
             if (starState == AdvancedLevelResult.StarState.GOT_NOW) {
-                ASync.WithDelay(starDelay++ * DELAY_BETWEEN_STARS, go.animate);
+                ASync.WithDelay(starDelay++ * DELAY_BETWEEN_STARS, star.animate);
             }
         }
     }
