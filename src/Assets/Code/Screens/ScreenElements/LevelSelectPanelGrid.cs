@@ -29,17 +29,17 @@ namespace Assets.Code.Screens.ScreenElements {
     /// </summary>
     public new void init(WorldModel world) {
       base.init(world);
-      var warp = 0;
+      var slotsLeftOnPage = 0;
       GameObject panel = null;
       for (var i = 0; i < world.binding.numberOfLevels; ++i) {
         // A new page starts when the current one is full; the first iteration always creates one.
-        if (warp <= 0) {
-          warp = levelsPerScreen;
+        if (slotsLeftOnPage <= 0) {
+          slotsLeftOnPage = levelsPerScreen;
           panel = Instantiate(grid);
           panel.transform.SetParent(carousel.transform, false);
           carousel.elements.Add(panel);
         }
-        warp -= 1;
+        slotsLeftOnPage -= 1;
         
         var b = Instantiate(button);
         b.transform.SetParent(panel.transform, false);
