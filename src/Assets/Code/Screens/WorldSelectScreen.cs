@@ -71,9 +71,9 @@ namespace Assets.Code.Screens {
     /// Only active buttons are ticked, skipping hidden ones.
     /// </summary>
     public override void tick() {
-      foreach (WorldButton button in buttons) {
-        if (button.gameObject.activeSelf) {
-          button.tick();
+      foreach (WorldButton worldButton in buttons) {
+        if (worldButton.gameObject.activeSelf) {
+          worldButton.tick();
         }
       }
     }
