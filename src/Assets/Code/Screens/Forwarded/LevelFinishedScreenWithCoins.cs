@@ -299,9 +299,8 @@ namespace Assets.Code.Screens.Forwarded {
           data.finishPlaceOpt);
         winnings.voidFold(car => {
             winningsBox.carButton.setModel(car.car);
-            var t = winningsBox.carButton.transform;
             // Shows the car 1.9 times its own size.
-            t.localScale = carButtonScale * 1.9f;
+            winningsBox.carButton.transform.localScale = carButtonScale * 1.9f;
             // Drops the tap handler left from an earlier result so a stale car is never unlocked.
             lastsub?.unsubscribe();
             lastsub = winningsBox.carButton.gameObject.uiClick().subscribe((unit, sub) => {
