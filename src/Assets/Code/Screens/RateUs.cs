@@ -41,7 +41,7 @@ namespace Assets.Code.Screens {
 
     #region Private fields
 
-    FloatingWindow mascotInfoWindow, mascotInfoWindow2;
+    FloatingWindow mascotInfoWindow, mascotQuestionWindow;
 
     bool isActive;
 
@@ -140,7 +140,7 @@ namespace Assets.Code.Screens {
       rateUsDelay = gameConfig.rateUs.delayTime;
 
       mascotInfoWindow = makeMascotInfoWindow("Hello");
-      mascotInfoWindow2 = makeMascotInfoWindow("Do you like this game?");
+      mascotQuestionWindow = makeMascotInfoWindow("Do you like this game?");
 
       // rate us button hack
       mascotPosSmall.gameObject.EnsureComponent<UIEventsHack>();
@@ -317,7 +317,7 @@ namespace Assets.Code.Screens {
           DELAY_BETWEEN_MASCOT_INFOS
         ).AppendCallback(() => {
           mascotInfoWindow.gameObject.SetActive(false);
-          mascotInfoWindow2.gameObject.SetActive(true);
+          mascotQuestionWindow.gameObject.SetActive(true);
           // The second window grows in from zero like the first.
           dialogPosSmall.transform.localScale = Vector3.zero;
         }).Append(
@@ -366,7 +366,7 @@ namespace Assets.Code.Screens {
         mascot.SetActive(true);
         dialogPosSmall.gameObject.SetActive(true);
         mascotInfoWindow.gameObject.SetActive(true);
-        mascotInfoWindow2.gameObject.SetActive(false);
+        mascotQuestionWindow.gameObject.SetActive(false);
 
         animateIn();
       } catch (Exception e) {
@@ -398,7 +398,7 @@ namespace Assets.Code.Screens {
 
       mascot.SetActive(false);
       mascotInfoWindow.gameObject.SetActive(false);
-      mascotInfoWindow2.gameObject.SetActive(false);
+      mascotQuestionWindow.gameObject.SetActive(false);
       dialogPosSmall.gameObject.SetActive(false);
 
       gameObject.SetActive(false);
