@@ -83,10 +83,10 @@ namespace Assets.Code.Screens.Forwarded {
             foreach (var a in advancedResult) {
                 // Delays count from one slot; each star earned now takes the next 0.4 second slot.
                 starDelay = 1;
-                doStarStuff(a.star1, star1);
-                doStarStuff(a.star2, star2);
-                doStarStuff(a.star3, star3);
-                doStarStuff(a.specialStar, specialStar);
+                showStar(a.star1, star1);
+                showStar(a.star2, star2);
+                showStar(a.star3, star3);
+                showStar(a.specialStar, specialStar);
                 var levelAchievments = world.binding.getAchievements(levelId);
                 achievement1.text.text = levelAchievments.achievement1.description();
                 achievement2.text.text = levelAchievments.achievement2.description();
@@ -136,7 +136,7 @@ namespace Assets.Code.Screens.Forwarded {
             return string.Format("{0}:{1:D2}{2}", time / 10 / 60, time / 10 % 60, decimals);
         }
 
-        void doStarStuff(AdvancedLevelResult.StarState starState, StarWithParticlesBinding star) {
+        void showStar(AdvancedLevelResult.StarState starState, StarWithParticlesBinding star) {
             // Stars earned before show at once. Stars earned now start hidden and animate in their
             // slot.
             star.setActive(starState == AdvancedLevelResult.StarState.GOT_BEFORE);
