@@ -34,15 +34,14 @@ namespace Assets.Code.Screens {
       // Play time is written to prefs only once a minute, so up to a minute of play since the last
       // write can be lost when the app exits.
       ASync.EveryXSeconds(60f, () => {
-        var r = getTotalPlayTime();
-        totalTime.value = r;
+        totalTime.value = getTotalPlayTime();
         return true;
       });
     }
 
     #region Private fields
 
-    FloatingWindow mascotInfoWindow, mascotInfoWindow2;
+    FloatingWindow mascotInfoWindow, mascotQuestionWindow;
 
     bool isActive;
 
@@ -141,7 +140,7 @@ namespace Assets.Code.Screens {
       rateUsDelay = gameConfig.rateUs.delayTime;
 
       mascotInfoWindow = makeMascotInfoWindow("Hello");
-      mascotInfoWindow2 = makeMascotInfoWindow("Do you like this game?");
+      mascotQuestionWindow = makeMascotInfoWindow("Do you like this game?");
 
       // rate us button hack
       mascotPosSmall.gameObject.EnsureComponent<UIEventsHack>();
@@ -150,10 +149,10 @@ namespace Assets.Code.Screens {
         .uiClick()
         .join(dialogPosSmall.gameObject.uiClick())
         .subscribe(_ => {
-          // Clicks only act while the small dialog is visible; moveCarToBig hides it, so repeated
+          // Clicks only act while the small dialog is visible; moveMascotToBig hides it, so repeated
           // clicks do not reopen the question.
           if (dialogPosSmall.gameObject.activeSelf) {
-            moveCarToBig();
+            moveMascotToBig();
             askDoYouLike();
           }
         });
@@ -166,8 +165,8 @@ namespace Assets.Code.Screens {
     #region Dialog animations
 
     FloatingWindow makeMascotInfoWindow(string text) {
-      var settings = FloatingWindow.create(text, pool, Vector2.zero);
-      var window = settings.gameObject;
+      var infoWindow = FloatingWindow.create(text, pool, Vector2.zero);
+      var window = infoWindow.gameObject;
       var rectT = window.GetComponent<RectTransform>();
       rectT.SetParent(dialogPosSmall, false);
       rectT.anchorMin = Vector2.zero;
@@ -176,10 +175,10 @@ namespace Assets.Code.Screens {
       rectT.sizeDelta = Vector2.zero;
       window.SetActive(false);
 
-      return settings;
+      return infoWindow;
     }
 
-    void moveCarToBig() {
+    void moveMascotToBig() {
       dialogPosSmall.gameObject.SetActive(false);
 
       // The slide runs only when the mascot is not already at the big spot. The final callback
@@ -275,7 +274,7 @@ namespace Assets.Code.Screens {
     }
 
     void sendForm(string text) {
-      moveCarToBig();
+      moveMascotToBig();
 
       dialogCompleted();
 
@@ -318,7 +317,7 @@ namespace Assets.Code.Screens {
           DELAY_BETWEEN_MASCOT_INFOS
         ).AppendCallback(() => {
           mascotInfoWindow.gameObject.SetActive(false);
-          mascotInfoWindow2.gameObject.SetActive(true);
+          mascotQuestionWindow.gameObject.SetActive(true);
           // The second window grows in from zero like the first.
           dialogPosSmall.transform.localScale = Vector3.zero;
         }).Append(
@@ -352,8 +351,7 @@ namespace Assets.Code.Screens {
         // forceShow skips the play-time and completed checks, but not the config and
         // already-active checks.
         if (!forceShow) {
-          var t = getTotalPlayTime();
-          if (t < rateUsDelay) return;
+          if (getTotalPlayTime() < rateUsDelay) return;
 
           if (completed.value) return;
         }
@@ -368,7 +366,7 @@ namespace Assets.Code.Screens {
         mascot.SetActive(true);
         dialogPosSmall.gameObject.SetActive(true);
         mascotInfoWindow.gameObject.SetActive(true);
-        mascotInfoWindow2.gameObject.SetActive(false);
+        mascotQuestionWindow.gameObject.SetActive(false);
 
         animateIn();
       } catch (Exception e) {
@@ -381,26 +379,26 @@ namespace Assets.Code.Screens {
     public void hide() {
       try {
         init();
-        // A mascot at the big spot slides out first, and hide2 runs only after that.
+        // A mascot at the big spot slides out first, and finishHide runs only after that.
         if (!isActive) return;
 
         // Move the mascot if it's not in small position but in big position.
         if (mascot.transform.parent == mascotPosBig)
-          mascot.transform.DOLocalMoveX(-400f, 0.5f).OnComplete(hide2);
+          mascot.transform.DOLocalMoveX(-400f, 0.5f).OnComplete(finishHide);
         else
-          hide2();
+          finishHide();
       } catch (Exception e) {
         Log.error(e);
       }
     }
 
-    void hide2() {
+    void finishHide() {
       // isActive stays true until the slide-out ends, so show returns early during it.
       isActive = false;
 
       mascot.SetActive(false);
       mascotInfoWindow.gameObject.SetActive(false);
-      mascotInfoWindow2.gameObject.SetActive(false);
+      mascotQuestionWindow.gameObject.SetActive(false);
       dialogPosSmall.gameObject.SetActive(false);
 
       gameObject.SetActive(false);
