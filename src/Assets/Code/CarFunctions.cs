@@ -3,9 +3,6 @@ using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Reactive;
 using UnityEngine;
-using Object = System.Object;
-using String = System.String;
-using Boolean = System.Boolean;
 using Assets.Code.Screens;
 using com.beltelor.LORVARELLib.Functional;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Security.Policy;
 using com.beltelor.LORVARELLib.Collection;
 
 namespace Assets.Code.Utils
