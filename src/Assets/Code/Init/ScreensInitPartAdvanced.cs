@@ -72,7 +72,7 @@ namespace Assets.Code.Init {
     }
 
     protected override void onLevelCompleted(LevelCompletedData data) {
-      // Only wins grant fuel, and only when the config enables it; the base handler runs after the
+      // Only wins grant fuel, and only when the model enables it; the base handler runs after the
       // fuel update.
       if (data.won && model.rewardFuelOnWin) model.gotFuel();
       base.onLevelCompleted(data);

@@ -20,8 +20,8 @@ namespace Assets.Code.Screens.Bindings
         public void Start()
         {
             uiClick.subscribe(_ => accelerometerControls.value = enablesAccelerometer);
-            // The XOR makes the toggle show as enabled exactly when the setting differs from the
-            // value this button sets.
+            // The XOR makes the toggle show as enabled exactly when the setting equals the value
+            // this button sets.
             accelerometerControls.subscribeWhileAlive(this, b => setEnabled(b ^!enablesAccelerometer));
         }
     }
