@@ -137,16 +137,16 @@ namespace com.beltelor.LORVARELGame.AdNetworks {
 
     static void setupDebugListeners(InneractiveBannerAdListener listener) {
       setupBaseDebugListeners("banner", listener);
-      listener.onCollapsed += logger0(NETWORK, $"{"banner"} onCollapsed");
-      listener.onExpanded += logger0(NETWORK, $"{"banner"} onExpanded");
-      listener.onResized += logger0(NETWORK, $"{"banner"} onResized");
+      listener.onCollapsed += logger0(NETWORK, "banner onCollapsed");
+      listener.onExpanded += logger0(NETWORK, "banner onExpanded");
+      listener.onResized += logger0(NETWORK, "banner onResized");
     }
     
     static void setupDebugListeners(InneractiveInterstitialAdListener listener) {
       setupBaseDebugListeners("interstitial", listener);
-      listener.onShow += logger0(NETWORK, $"{"interstitial"} onShow");
-      listener.onDismiss += logger0(NETWORK, $"{"interstitial"} onDismiss");
-      listener.onVideoCompleted += logger0(NETWORK, $"{"interstitial"} onVideoCompleted");
+      listener.onShow += logger0(NETWORK, "interstitial onShow");
+      listener.onDismiss += logger0(NETWORK, "interstitial onDismiss");
+      listener.onVideoCompleted += logger0(NETWORK, "interstitial onVideoCompleted");
     }
 
     /// <summary>
